@@ -1,0 +1,12 @@
+using System;
+
+namespace Welvitor.PdfCommon.Net.Api.Converter
+{
+    public sealed class ConverterIdentification : ModuleIdentification
+    {
+        public ConverterIdentification()
+            : base("Converter")
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Welvitor.PdfCommon.Net.Api.Creator
+{
+    public sealed class CreatorIdentification : ModuleIdentification
+    {
+        public CreatorIdentification()
+            : base("Creator")
+        {
+        }
+    }
+}

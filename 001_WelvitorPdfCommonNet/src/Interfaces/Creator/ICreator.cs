@@ -1,0 +1,351 @@
+using Welvitor.PdfCommon.Net.Api;
+using Welvitor.PdfCommon.Net.Constants;
+using Welvitor.PdfCommon.Net.Enums;
+using Welvitor.PdfCommon.Net.Enums.Creator;
+using Welvitor.PdfCommon.Net.Enums.Creator.Preprocessing;
+using System;
+
+namespace Welvitor.PdfCommon.Net.Interfaces.Creator
+{
+    /// <summary>
+    /// Describes methods for setting common options of the engine.
+    /// </summary>
+    public interface ICommonSettings
+    {
+        NativeVariantBoolean AttachOriginal { get; set; }
+
+        /// <summary>
+        /// Place the document’s window in the center of the screen.
+        /// </summary>
+        NativeVariantBoolean CenterWindow { get; set; }
+
+        CompressionAlgorithm ColorCompression { get; set; }
+
+        /// <summary>
+        /// Loss factor to determine the amount and quality of the useful data to which color JPEG images are being compressed.
+        /// </summary>
+        JpgQuality ColorJpgQuality { get; set; }
+
+        NativeVariantBoolean ColorToGrayscale { get; set; }
+
+        string DocumentAuthor { get; set; }
+
+        OpenPageMode DocumentDisplay { get; set; }
+
+        EncryptionLevel DocumentEncryption { get; set; }
+
+        string DocumentKeywords { get; set; }
+
+        PageLayout DocumentLayout { get; set; }
+
+        Optimization DocumentOptimization { get; set; }
+
+        string DocumentProducer { get; set; }
+
+        string DocumentSubject { get; set; }
+
+        string DocumentTitle { get; set; }
+
+        PageZoom DocumentZoom { get; set; }
+
+        DpiDownsample DownsampleDpiColor { get; set; }
+
+        DpiDownsample DownsampleDpiGrayscale { get; set; }
+
+        DpiDownsample DownsampleDpiMonochrome { get; set; }
+
+        NativeVariantBoolean EmbedAllFonts { get; set; }
+
+        uint FontSubsetPercent { get; set; }
+
+        NativeVariantBoolean FullWindow { get; set; }
+
+        CompressionAlgorithm GrayscaleCompression { get; set; }
+
+        JpgQuality GrayscaleJpgQuality { get; set; }
+
+        /// <summary>
+        /// Blacker and whiter pixels, which will be replaced with black and white respectively. Pixel values between 128-200 will be converted to grayscale.
+        /// </summary>
+        NativeVariantBoolean GrayscaleToMonochrome { get; set; }
+
+        NativeVariantBoolean KeepOriginalDpiColor { get; set; }
+
+        NativeVariantBoolean KeepOriginalDpiGrayscale { get; set; }
+
+        NativeVariantBoolean KeepOriginalDpiMonochrome { get; set; }
+
+        CompressionAlgorithm MonochromeCompression { get; set; }
+
+        NativeVariantBoolean NotEmbedFonts { get; set; }
+
+        /// <summary>
+        /// Specifies how to manage the font if embedding is failed.
+        /// </summary>
+        FontEmbeddingFail OnEmbedFontsFails { get; set; }
+
+        /// <summary>
+        /// Determines what to do if PdfA conversion error occurred.
+        /// </summary>
+        PdfACreationAction OnPdfACreationError { get; set; }
+
+        /// <summary>
+        /// Number of page, when PDF-file will be opened in viewer.
+        /// </summary>
+        uint OpenPageNumber { get; set; }
+
+        string OwnerPassword { get; set; }
+
+        /// <summary>
+        /// The resulting PDF page size margins.
+        /// </summary>
+        uint PageMarginBottom { get; set; }
+
+        /// <summary>
+        /// The resulting PDF page size margins.
+        /// </summary>
+        uint PageMarginLeft { get; set; }
+
+        /// <summary>
+        /// The resulting PDF page size margins.
+        /// </summary>
+        uint PageMarginRight { get; set; }
+
+        /// <summary>
+        /// The resulting PDF page size margins.
+        /// </summary>
+        uint PageMarginTop { get; set; }
+
+        /// <summary>
+        /// Specifies resulting PDF page size identifier. The list of the page sizes and their identifiers (index value) is in the praticular environment library.
+        /// </summary>
+        int PageSizeId { get; set; }
+
+        /// <summary>
+        /// Determines the appearance of pages in the PDF Portable Document file in printing, vertical orientation: creates PDF Portable Document files with vertically orientated pages; horizontal orientation: creates PDF Portable Document files with pages horizontally orientated; turns vertical pages horizontal. The vertical orientation of the page width will be the same as page height, so it will be the same as the horizontal Flags.
+        /// </summary>
+        PageOrientation PagesOrientation { get; set; }
+
+        /// <summary>
+        /// Parameter to control the permitted actions for the final PDF file.
+        /// </summary>
+        Restrictions PermissionsBits { get; set; }
+
+        NativeVariantBoolean RequireOwnerPassword { get; set; }
+
+        NativeVariantBoolean RequireUserPassword { get; set; }
+
+        NativeVariantBoolean SubsetFonts { get; set; }
+
+        string TargetPath { get; set; }
+
+        /// <summary>
+        /// Specifies the target format for the output document which will be generated by the PDFCreator while forming a new file from a corresponding printed document.
+        /// Pdf - File format.
+        /// </summary>
+        SaveAsType TargetType { get; set; }
+
+        /// <summary>
+        /// Activates the option that sets which action of the file is to be used if a created PDF is saved to a folder and if there is a PDF document in that folder with the same file name.
+        /// Prompt – ehis value will prompt appended operation if a PDF file with created name already exists.
+        /// Overwrite – If a PDF file with created name already exists, it will be overwritten.
+        /// Append End – If a PDF file with created name already exists, then the created document will be added at the end.
+        /// Append Begin – If a PDF file with created name already exists, then the created document will be added at the beginning.
+        /// </summary>
+        FileActionType TargetFileAction { get; set; }
+
+        NativeVariantBoolean TaggedPDF { get; set; }
+
+        string UserPassword { get; set; }
+
+        /// <summary>
+        /// Sets the option directly through the native engine.
+        /// </summary>
+        /// <param name="name">Option to provide.</param>
+        /// <param name="value">Value of the option.</param>
+        void ProvideOptionToEngine(NativeConstant<string> name, object value);
+
+
+        /// <summary>
+        /// Sets options from properties.
+        /// </summary>
+        void ProvideOptionsToEngine();
+
+        /// <summary>
+        /// Sets option for processing through the engine.
+        /// </summary>
+        /// <param name="name">The name of the option.</param>
+        /// <param name="value">Option's value.</param>
+        /// <returns>OK if setting is succeed.</returns>
+        EngineState SetOption(NativeConstant<string> name, object value);
+    }
+
+    /// <summary>
+    /// Describes the methods to subscribe to creation events.
+    /// </summary>
+    public interface ICreationEvents
+    {
+        /// <summary>
+        /// Occures when the creation progress changes.
+        /// </summary>
+        event EventHandler<ProgressEventArgs> ProgressChanged;
+    }
+
+    /// <summary>
+    /// Manages file creation.
+    /// </summary>
+    public interface ICreator
+    {
+        /// <summary>
+        /// Identification of the module.
+        /// </summary>
+        ModuleIdentification Identification { get; }
+
+        /// <summary>
+        /// Converting document to pdf.
+        /// </summary>
+        /// <param name="fileName">Converting file path.</param>
+        /// <returns>Result of conversion.</returns>
+        CreationResult Create(string fileName);
+    }
+
+    /// <summary>
+    /// Returns and sets excel settings.
+    /// </summary>
+    public interface IExcelSettings
+    {
+        /// <summary>
+        /// Optimizes width of columns and height of rows when printing pages.
+        /// </summary>
+        NativeVariantBoolean OptimizePages { get; set; }
+
+        /// <summary>
+        /// Only print the active sheet – or all sheets — of your spreadsheet to PDF.
+        /// </summary>
+        SheetsLayout PrintingView { get; set; }
+
+        /// <summary>
+        /// Provides excel preprocessing options.
+        /// </summary>
+        void ProvideExcelOptions();
+    }
+
+    /// <summary>
+    /// Returns and sets Web pages settings.
+    /// </summary>
+    public interface IHtmlSettings
+    {
+        /// <summary>
+        /// Web Page’s footer.
+        /// </summary>
+        string Footer { get; set; }
+
+        /// <summary>
+        /// Web Page’s header.
+        /// </summary>
+        string Header { get; set; }
+
+        /// <summary>
+        /// Provides html preprocessing options.
+        /// </summary>
+        void ProvideHtmlOptions();
+    }
+
+    /// <summary>
+    /// Provides  common settings to the engine shared with the whole Microsoft Office packet.
+    /// </summary>
+    public interface IOfficeSettings
+    {
+        /// <summary>
+        /// Use hierarchy of headings title to generate bookmarks list in PDF output file.
+        /// </summary>
+        NativeVariantBoolean CreateBookmarks { get; set; }
+
+        /// <summary>
+        /// Detection of hyperlinks.
+        /// </summary>
+        NativeVariantBoolean DetectLinks { get; set; }
+
+        /// <summary>
+        /// Provides optional settings of all office products.
+        /// </summary>
+        void ProvideCommonOfficeOptions();
+    }
+
+    /// <summary>
+    /// Returns and sets power Point settings.
+    /// </summary>
+    public interface IPowerPointSettings
+    {
+        /// <summary>
+        /// Puts a black frame around the perimeter of each page of the PDF file (corresponding to one slide in the presentation).
+        /// </summary>
+        NativeVariantBoolean FrameSlides { get; set; }
+
+        /// <summary>
+        /// Specifies what slides in presentation format will be printed in PDF document.
+        /// </summary>
+        SlidesLayout SlidesLayout { get; set; }
+
+        /// <summary>
+        /// Provides power Point preprocessing options.
+        /// </summary>
+        void ProvidePowerPointOptions();
+    }
+
+    /// <summary>
+    /// Returns and sets Ms Word settings.
+    /// </summary>
+    public interface IWordSettings
+    {
+        /// <summary>
+        /// First level of the bookmark type and level menu.
+        /// </summary>
+        BookmarkLevel BookmarkLevel1 { get; set; }
+
+        /// <summary>
+        /// Second level of the bookmark type and level menu.
+        /// </summary>
+        BookmarkLevel BookmarkLevel2 { get; set; }
+
+        /// <summary>
+        /// Third level of the bookmark type and level menu.
+        /// </summary>
+        BookmarkLevel BookmarkLevel3 { get; set; }
+
+        /// <summary>
+        /// Fourth level of the bookmark type and level menu.
+        /// </summary>
+        BookmarkLevel BookmarkLevel4 { get; set; }
+
+        /// <summary>
+        /// Fifth level of the bookmark type and level menu.
+        /// </summary>
+        BookmarkLevel BookmarkLevel5 { get; set; }
+
+        /// <summary>
+        /// Sixth level of the bookmark type and level menu.
+        /// </summary>
+        BookmarkLevel BookmarkLevel6 { get; set; }
+
+        /// <summary>
+        /// Seventh level of the bookmark type and level menu.
+        /// </summary>
+        BookmarkLevel BookmarkLevel7 { get; set; }
+
+        /// <summary>
+        /// Eighth level of the bookmark type and level menu.
+        /// </summary>
+        BookmarkLevel BookmarkLevel8 { get; set; }
+
+        /// <summary>
+        /// Ninth level of the bookmark type and level menu.
+        /// </summary>
+        BookmarkLevel BookmarkLevel9 { get; set; }
+
+        /// <summary>
+        /// Provides Ms Word preprocessing options.
+        /// </summary>
+        void ProvideWordOptions();
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Windows.Forms;
+using Welvitor.OfficeAddin.Net.Common.LogUtils;
+using Welvitor.OfficeAddin.Net.ExtensionMethods;
+using Welvitor.OfficeAddin.Net.UI.Properties;
+using NetOffice.WordApi;
+
+namespace Welvitor.OfficeAddin.Net.OfficeDocumentProperties
+{
+  public class WordPropertiesExtractor : PropertiesExtractor
+  {
+    public WordPropertiesExtractor(string sourceFullName)
+      : base(sourceFullName)
+    {
+    }
+
+    public WordPropertiesExtractor(object sourceDocument) : base(sourceDocument)
+    {
+    }
+
+    public override void ApplyToPDFCreator(IConverterSettings converterSettings,
+      AddinManager.AddinManagerBase addinManager)
+    {
+      using (var st = new StackTracer("ApplyWordDocumentSpecificSettings", converterSettings, addinManager))
+      {
+        NetOffice.WordApi.Application msWordApplication = null; //to keep track if this extractor had opened the file or not
+        Document document = null;
+        try
+        {
+          var wordVersion = addinManager.ConnectBase.ApplicationVersion;
+          if ((int)wordVersion >= 12)
+          {
+            if (sourceDocument != null)
+            {
+              document = new Document(null, sourceDocument);
+            }
+            else
+            {
+              msWordApplication = new NetOffice.WordApi.Application();
+              msWordApplication.DisplayAlerts = NetOffice.WordApi.Enums.WdAlertLevel.wdAlertsNone;
+              msWordApplication.Visible = false;
+
+              document = msWordApplication.Documents.OpenNoRepairDialog(sourceFullName);
+            }
+            var wordDocProperties = (NetOffice.OfficeApi.DocumentProperties)(object)document.BuiltInDocumentProperties;
+
+            foreach (NetOffice.OfficeApi.DocumentProperty item in wordDocProperties)
+            {
+              if (item.Name == "Title" && (!string.IsNullOrEmpty((string)item.Value)))
+              {
+                converterSettings.SetTitle((string)item.Value);
+              }
+              if (item.Name == "Subject" && (!string.IsNullOrEmpty((string)item.Value)))
+              {
+                converterSettings.SetSubject((string)item.Value);
+              }
+              if (item.Name == "Author" && (!string.IsNullOrEmpty((string)item.Value)))
+              {
+                converterSettings.SetAuthor((string)item.Value);
+              }
+              if (item.Name == "Hyperlink base" && !string.IsNullOrEmpty((string)item.Value))
+              {
+                converterSettings.SetHyperlinkBase((string)item.Value);
+              }
+            }
+          }
+        }
+        catch (Exception exc)
+        {
+          string message = $"{Strings.Msg_Error_ErrorOccured}{Environment.NewLine}{Environment.NewLine}{exc.Message}";
+          MessageBox.Show(message, Strings.AddinFriendlyName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+          Tracer.Instance.TraceWL3("Exception: {0}", exc.ToString());
+        }
+        finally
+        {
+          //only close the document if this object opened it
+          if (sourceDocument == null)
+          {
+            document.CloseDoc();
+            msWordApplication.CloseApp();
+          }
+          else
+          {
+            document = null;
+          }
+        }
+      }
+    }
+  }
+}
