@@ -7,7 +7,7 @@ namespace Welvitor.PdfCreator.Outlook
 {
     public class LanviTiaOutlookCreator : OfficeCreatorBase
     {
-        public LanviTiaOutlookCreator(string logFilePath) : base(logFilePath)
+        public LanviTiaOutlookCreator(string logFilePath = null) : base(logFilePath)
         {
         }
 
@@ -51,12 +51,12 @@ namespace Welvitor.PdfCreator.Outlook
 
         /// <summary>
         /// The object overload is never supported here: it clears Handle and reports
-        /// InvalidParameter.
+        /// BadData (one of the passed arguments was bad).
         /// </summary>
         public override EngineState CreateEngine(object wordDocument)
         {
             Handle = null;
-            return EngineState.InvalidParameter;
+            return EngineState.BadData;
         }
     }
 }

@@ -316,5 +316,23 @@ namespace Welvitor.PdfCommon.Net.Api.Creator
                 throw;
             }
         }
+
+        /// <summary>
+        /// Raises the success event with the caller's parameter (for example the culture name); the native entry
+        /// takes the event name only, so the parameter is traced beside it.
+        /// </summary>
+        public static EngineState RaiseKissEventByName(ModuleIdentification identification, string sEventName, string kissmetricParam)
+        {
+            try
+            {
+                SafeInformer.LogVerboseMessage(identification, "RaiseKissEventByName( {0}, {1})", sEventName, kissmetricParam);
+                return NativeMethods.RaiseKissEventCreationSuccess(sEventName);
+            }
+            catch (Exception exception)
+            {
+                SafeInformer.LogException(identification, exception);
+                throw;
+            }
+        }
     }
 }

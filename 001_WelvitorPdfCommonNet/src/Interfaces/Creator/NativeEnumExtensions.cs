@@ -5,7 +5,7 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
 {
     internal static class NativeEnumExtensions
     {
-        internal static CreationResult NativeToManaged(NativeCreationResult nativeCreationResult)
+        internal static CreationResult NativeToManaged(this NativeCreationResult nativeCreationResult)
         {
             switch (nativeCreationResult)
             {

@@ -43,6 +43,11 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
 		}
 
 		/// <summary>
+		/// Parameter sent with the creation success event (the add-in passes its culture name).
+		/// </summary>
+		public string KissmetricParam { get; set; }
+
+		/// <summary>
 		/// Sets common Office options.
 		/// </summary>
 		public void ProvideCommonOfficeOptions()

@@ -8,6 +8,22 @@ namespace Welvitor.PdfCommon.Net.Enums.Creator.Preprocessing
     }
 
     /// <summary>
+    /// Built-in Word heading styles that a bookmark level can name.
+    /// </summary>
+    public enum DefaultHeadingsId
+    {
+        Heading1 = 1,
+        Heading2 = 2,
+        Heading3 = 3,
+        Heading4 = 4,
+        Heading5 = 5,
+        Heading6 = 6,
+        Heading7 = 7,
+        Heading8 = 8,
+        Heading9 = 9
+    }
+
+    /// <summary>
     /// Specifies either all sheets or only one of them (in printing order) is printed to the current PDF file. 
     /// </summary>
     public enum SheetsLayout
