@@ -217,6 +217,58 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         }
 
         /// <summary>
+        /// Optimizes the details for a document.
+        /// </summary>
+        /// <param name="xmlFileName">xml file name</param>
+        /// <param name="convertLinks">bool to convert links, base on the users preferences.</param>
+        /// <param name="convertHeadings">bool to convert links, base on the users preferences.</param>
+        /// <returns>HResult state code. S_OK(0) to indicate success </returns>
+        public virtual long GeneratePreProcessInfoSharp(string xmlFileName, bool convertLinks, bool convertHeadings)
+        {
+            return ConnectBase.E_FAIL;
+        }
+
+        /// <summary>
+        /// Opens the  current document
+        /// </summary>
+        /// <param name="sFileName">The file name(s)</param>
+        /// <returns>The current document</returns>        
+        public virtual object OpenDocument(string[] sFileName)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// SetOption
+        /// </summary>
+        /// <param name="Option">The option.</param>
+        /// <param name="Value">The value.</param>
+        /// <returns>false = Option does not exists.</returns>        
+        public bool SetOption(string Option, object Value)
+        {
+            using (var sTracer = new StackTracer("AddinManagerBase::PutOptionCreatePDF", Option, Value))
+            {
+                try
+                {
+                    if (SettingsCreatePDF.SetOption(Option, Value))
+                    {
+                        return true;
+                    }
+                    if (SettingsSecurePDF.SetOption(Option, Value))
+                    {
+                        return true;
+                    }                    
+                    return false;
+                }
+                catch (Exception e)
+                {
+                    Tracer.Instance.TraceWL3("Exception: {0}", e.ToString());
+                    return false;
+                }
+            }
+        }
+
+        /// <summary>
         /// Sets one creation option from an untyped value, for callers that only know the option
         /// number. Returns false for numbers outside 1 to 34 and for values of the wrong kind,
         /// keeping the previous value. The change stays in memory; nothing is saved here.
@@ -583,7 +635,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         // the run does not finish.
                         PdfCreatorList.Add(pdfCreator);
 
-                        CreationResult state = CreationResult.INVALID_CREATION;
+                        CreationResult state = CreationResult.None;
                         string fileNameToCreate = fullName;
                         string pdfConvertedFullName = pdfFullPath;
 
@@ -594,11 +646,11 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         // temporary PDF. The first item, and every other grouping, overwrites.
                         if (GroupingPDF.AllInOne == multipleEmails && File.Exists(pdfConvertedFullName))
                         {
-                            pdfCreator.TargetFileAction = FileActionType.ActionAppend;
+                            pdfCreator.TargetFileAction = FileActionType.Append_End;
                         }
                         else
                         {
-                            pdfCreator.TargetFileAction = FileActionType.ActionOverwrite;
+                            pdfCreator.TargetFileAction = FileActionType.Overwrite;
                         }
 
                         if (GroupingPDF.PDFPortfolio == multipleEmails)
@@ -622,7 +674,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
                         // Tagging is on for every single and portfolio item but, for all-in-one,
                         // only for the last item.
-                        pdfCreator.TaggedPDF = (SettingsCreatePDF.CreationTaggedPDF && ((GroupingPDF.AllInOne != multipleEmails) || lastInPackage)) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
+                        pdfCreator.TaggedPDF = (SettingsCreatePDF.CreationTaggedPDF && ((GroupingPDF.AllInOne != multipleEmails) || lastInPackage)) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
                         ApplyCreatePDFSettings(pdfCreator);
 
                         ApplySpecificSettings(pdfCreator);
@@ -642,17 +694,17 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         bool isPackageCreated = (GroupingPDF.PDFPortfolio == (cfi.MultipleEmailsTo) &&
                                         File.Exists(cfi.TargetTempPortfolioFileName));
 
-                        if (state != CreationResult.SUCCESSFUL && !isPackageCreated)
+                        if (state != CreationResult.Success && !isPackageCreated)
                         {
-                            // Example: Create returns TIMEOUT for a single file; the timeout
+                            // Example: Create returns Timeout for a single file; the timeout
                             // message is shown and result is false.
                             ShowCreationResult(state);
                         }
 
                         Console.WriteLine("Conversion state: {0}", state.ToString());
-                        // Success also needs the PDF on disk: SUCCESSFUL without a file still
+                        // Success also needs the PDF on disk: Success without a file still
                         // gives false. This is evaluated before the portfolio deletion below.
-                        result = (state == CreationResult.SUCCESSFUL && File.Exists(pdfConvertedFullName)) || isPackageCreated;
+                        result = (state == CreationResult.Success && File.Exists(pdfConvertedFullName)) || isPackageCreated;
 
                         if (GroupingPDF.PDFPortfolio == cfi.MultipleEmailsTo)
                         {
@@ -720,7 +772,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             {
                 if (SourceDocument != null)
                 {
-                    CreationResult state = CreationResult.INVALID_CREATION;
+                    CreationResult state = CreationResult.None;
                     string pdfConvertedFullName = pdfFullPath;
                     string printerName = string.Empty;
                     try
@@ -738,11 +790,11 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                             // PDF exists, otherwise it overwrites.
                             if (GroupingPDF.AllInOne == multipleEmails && File.Exists(pdfConvertedFullName))
                             {
-                                pdfCreator.TargetFileAction = FileActionType.ActionAppend;
+                                pdfCreator.TargetFileAction = FileActionType.Append_End;
                             }
                             else
                             {
-                                pdfCreator.TargetFileAction = FileActionType.ActionOverwrite;
+                                pdfCreator.TargetFileAction = FileActionType.Overwrite;
                             }
 
                             if (GroupingPDF.PDFPortfolio == multipleEmails)
@@ -764,7 +816,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                             // Unlike the file path, tagging here is on for single output and for
                             // the last item of any package, portfolio included, so portfolio item
                             // 2 of 3 gets no tags.
-                            pdfCreator.TaggedPDF = (SettingsCreatePDF.CreationTaggedPDF && ((GroupingPDF.None == multipleEmails) || lastInPackage)) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
+                            pdfCreator.TaggedPDF = (SettingsCreatePDF.CreationTaggedPDF && ((GroupingPDF.None == multipleEmails) || lastInPackage)) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
                             ApplyCreatePDFSettings(pdfCreator);
 
                             ApplySpecificSettings(pdfCreator);
@@ -791,13 +843,13 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                             bool isPackageCreated = (GroupingPDF.PDFPortfolio == (cfi.MultipleEmailsTo) &&
                                             File.Exists(cfi.TargetTempPortfolioFileName));
 
-                            if (state != CreationResult.SUCCESSFUL && !isPackageCreated)
+                            if (state != CreationResult.Success && !isPackageCreated)
                             {
                                 ShowCreationResult(state);
                             }
 
                             Console.WriteLine("Conversion state: {0}", state.ToString());
-                            result = (state == CreationResult.SUCCESSFUL && File.Exists(pdfConvertedFullName)) || isPackageCreated;
+                            result = (state == CreationResult.Success && File.Exists(pdfConvertedFullName)) || isPackageCreated;
                         }
                     }
                     finally 
@@ -1022,13 +1074,13 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             string msg = string.Empty;
             switch (state)
             {
-                case CreationResult.BAD_DATA: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_BadData; break;
-                case CreationResult.CANCELLED: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_Canceled; break;
-                case CreationResult.FAILED: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_Failed; break;
-                case CreationResult.INVALID_CREATION: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_None; break;
-                case CreationResult.NOTHING_TO_PRINT: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_NothingToPrint; break;
-                case CreationResult.PDFA_NOT_COMPLIANT: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_PdfANotCompliant; break;
-                case CreationResult.TIMEOUT: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_Timeout; break;
+                case CreationResult.BadData: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_BadData; break;
+                case CreationResult.Canceled: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_Canceled; break;
+                case CreationResult.Fail: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_Failed; break;
+                case CreationResult.None: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_None; break;
+                case CreationResult.NothingToPrint: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_NothingToPrint; break;
+                case CreationResult.PdfANotCompliant: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_PdfANotCompliant; break;
+                case CreationResult.Timeout: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_Timeout; break;
                 default: msg = Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_Creation_Error; break;
             }
             MessageBox.Show(msg, Welvitor.OfficeAddin.Net.UI.Properties.Strings.AddinFriendlyName, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1052,9 +1104,9 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         private void ApplySecurePDFSettings(OfficeCreatorBase pdfCreator)
         {
             pdfCreator.DocumentEncryption = SettingsSecurePDF.DocumentEncryption;
-            pdfCreator.RequireUserPassword = (SettingsSecurePDF.RequireUserPassword) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
+            pdfCreator.RequireUserPassword = (SettingsSecurePDF.RequireUserPassword) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
             pdfCreator.UserPassword = SettingsSecurePDF.UserPassword;
-            pdfCreator.RequireOwnerPassword = (SettingsSecurePDF.RequireOwnerPassword) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
+            pdfCreator.RequireOwnerPassword = (SettingsSecurePDF.RequireOwnerPassword) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
             pdfCreator.OwnerPassword = SettingsSecurePDF.OwnerPassword;
             pdfCreator.PermissionsBits = SettingsSecurePDF.PermissionsBits;
         }
@@ -1067,7 +1119,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         /// </summary>
         private void ApplyCreatePDFSettings(OfficeCreatorBase pdfCreator)
         {
-            pdfCreator.TargetType = (SettingsCreatePDF.CreationPDFA) ? SaveAsType.SAVEAS_TYPE_PDFA_1A : SaveAsType.SAVEAS_TYPE_PDF;
+            pdfCreator.TargetType = (SettingsCreatePDF.CreationPDFA) ? SaveAsType.PdfA : SaveAsType.Pdf;
             if (SettingsCreatePDF.ConvertDocumentSummary)
             {
                 pdfCreator.DocumentAuthor = SettingsCreatePDF.DocumentAuthor;
@@ -1075,29 +1127,29 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 pdfCreator.DocumentSubject = SettingsCreatePDF.DocumentSubject;
             }
             pdfCreator.DocumentOptimization = SettingsCreatePDF.DocumentOptimization;
-            pdfCreator.KeepOriginalDpiColor = (SettingsCreatePDF.KeepOriginalDpiColor) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
-            pdfCreator.ColorToGrayscale = (SettingsCreatePDF.ColorToGrayscale) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
+            pdfCreator.KeepOriginalDpiColor = (SettingsCreatePDF.KeepOriginalDpiColor) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
+            pdfCreator.ColorToGrayscale = (SettingsCreatePDF.ColorToGrayscale) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
             pdfCreator.DownsampleDpiColor = SettingsCreatePDF.DownsampleDpiColor;
             pdfCreator.ColorCompression = SettingsCreatePDF.ColorCompression;
             pdfCreator.ColorJpgQuality = SettingsCreatePDF.ColorJpgQuality;
-            pdfCreator.KeepOriginalDpiGrayscale = (SettingsCreatePDF.KeepOriginalDpiGrayscale) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
-            pdfCreator.GrayscaleToMonochrome = (SettingsCreatePDF.GrayscaleToMonochrome) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
+            pdfCreator.KeepOriginalDpiGrayscale = (SettingsCreatePDF.KeepOriginalDpiGrayscale) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
+            pdfCreator.GrayscaleToMonochrome = (SettingsCreatePDF.GrayscaleToMonochrome) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
             pdfCreator.DownsampleDpiGrayscale = SettingsCreatePDF.DownsampleDpiGrayscale;
             pdfCreator.GrayscaleCompression = SettingsCreatePDF.GrayscaleCompression;
             pdfCreator.GrayscaleJpgQuality = SettingsCreatePDF.GrayscaleJpgQuality;
-            pdfCreator.KeepOriginalDpiMonochrome = (SettingsCreatePDF.KeepOriginalDpiMonochrome) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
+            pdfCreator.KeepOriginalDpiMonochrome = (SettingsCreatePDF.KeepOriginalDpiMonochrome) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
             pdfCreator.DownsampleDpiMonochrome = SettingsCreatePDF.DownsampleDpiMonochrome;
             pdfCreator.MonochromeCompression = SettingsCreatePDF.MonochromeCompression;
-            pdfCreator.SubsetFonts = (SettingsCreatePDF.SubsetFonts) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
-            pdfCreator.EmbedAllFonts = (SettingsCreatePDF.EmbedAllFonts) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
-            pdfCreator.NotEmbedFonts = (SettingsCreatePDF.NotEmbedFonts) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
+            pdfCreator.SubsetFonts = (SettingsCreatePDF.SubsetFonts) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
+            pdfCreator.EmbedAllFonts = (SettingsCreatePDF.EmbedAllFonts) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
+            pdfCreator.NotEmbedFonts = (SettingsCreatePDF.NotEmbedFonts) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
             pdfCreator.OnEmbedFontsFails = SettingsCreatePDF.OnEmbedFontsFails;
-            pdfCreator.EmbedBaseFonts = (SettingsCreatePDF.EmbedBaseFonts) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
+            pdfCreator.EmbedBaseFonts = (SettingsCreatePDF.EmbedBaseFonts) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
             pdfCreator.DocumentDisplay = SettingsCreatePDF.DocumentDisplay;
             pdfCreator.DocumentLayout = SettingsCreatePDF.DocumentLayout;
             pdfCreator.DocumentZoom = SettingsCreatePDF.DocumentZoom;
             pdfCreator.OpenPageNumber = SettingsCreatePDF.OpenPageNumber;
-            pdfCreator.CenterWindow = (SettingsCreatePDF.CenterWindowOnScreen) ? NativeVariantBoolean.NVB_TRUE : NativeVariantBoolean.NVB_FALSE;
+            pdfCreator.CenterWindow = (SettingsCreatePDF.CenterWindowOnScreen) ? NativeVariantBoolean.True : NativeVariantBoolean.False;
         }
 
         /// <summary>

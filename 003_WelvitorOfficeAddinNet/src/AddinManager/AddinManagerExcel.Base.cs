@@ -255,12 +255,12 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         return false;
                     }
 
-                    // The start folder comes from the settings unless the folder type is Other, in
+                    // The start folder comes from the settings unless the folder type is SpecificFolder, in
                     // which case the Documents folder is used. Filter index 1 selects the Excel
                     // file filter.
                     SaveFileDialog saveFileDialog = new SaveFileDialog
                     {
-                        InitialDirectory = SettingsCreatePDF.TargetFolderType != Welvitor.PdfCommon.Net.Enums.Creator.PDFTargetFolderType.Other
+                        InitialDirectory = SettingsCreatePDF.TargetFolderType != Welvitor.PdfCommon.Net.Enums.Creator.PDFTargetFolderType.SpecificFolder
                         ? FileUtilities.GetInitialDirectory(SettingsCreatePDF, "")
                         : Environment.GetFolderPath(Environment.SpecialFolder.Personal),
                         FileName = activeDocument.Name,

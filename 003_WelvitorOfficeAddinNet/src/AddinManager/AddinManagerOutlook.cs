@@ -21,6 +21,8 @@ using System.Text;
 
 using NetOffice.MSHTMLApi;
 using NetOffice.OutlookApi;
+using NetOffice.OutlookApi.Enums;
+using Welvitor.OfficeAddin.Net.Connect;
 using Welvitor.OfficeAddin.Net.Convertor;
 using Welvitor.OfficeAddin.Net.Convertor.MSOutlook;
 using Welvitor.OfficeAddin.Net.Common.LogUtils;
@@ -783,6 +785,136 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             }
         }
 
+        public override object OpenDocument(string[] inFileNames)
+        {
+            string[] Result = { string.Empty, string.Empty };
+            using (StackTracer tracer = new StackTracer("AddinManagerOutlook::OpenDocument", inFileNames))
+            {
+                try
+                {
+                    if (inFileNames.Length > 0)
+                    {
+                        string inFileName = inFileNames[0];
+                        string sFileTitle = Path.GetFileNameWithoutExtension(inFileName);
+                        string sFileDir = Path.GetDirectoryName(inFileName);
+
+                        if (!string.IsNullOrEmpty(inFileName))
+                        {
+                            object newMailItem = null;
+                            var nameSpace = ((ConnectOutlook)ConnectBase).OutlookApplication.GetNamespace("MAPI");
+
+                            try
+                            {
+                                try
+                                {
+                                    /*OpenSharedItem throws exception for *.msg files without shared address book*/
+                                    newMailItem = nameSpace.OpenSharedItem(inFileName);
+                                }
+                                catch (Exception e)
+                                {
+                                    Tracer.Instance.TraceWL3("Failed OpenSharedItem (try CreateItemFromTemplate): {0}", e.ToString());
+                                }
+
+                                if (null == newMailItem)
+                                {
+                                    newMailItem = ((ConnectOutlook)ConnectBase).OutlookApplication.CreateItemFromTemplate(inFileName);
+                                }
+                            }
+                            catch (Exception e)
+                            {
+                                Tracer.Instance.TraceWL3("Failed OpenSharedItem (try OpenSharedFolder): {0}", e.ToString());
+                            }
+
+                            if (null == newMailItem)
+                            {
+                                try
+                                {
+                                    newMailItem = nameSpace.OpenSharedFolder(inFileName,Type.Missing,Type.Missing,Type.Missing);
+                                    if (newMailItem is Folder)
+                                    {
+                                        Folder ical = newMailItem as Folder;
+                                        newMailItem = ((CalendarSharing)ical.GetCalendarExporter()).ForwardAsICal(OlCalendarMailFormat.olCalendarMailFormatDailySchedule);
+                                    }
+                                }
+                                catch (Exception e)
+                                {
+                                    Tracer.Instance.TraceWL3("Failed OpenSharedFolder (try open calendar as Appointment): {0}", e.ToString());
+                                }
+
+
+                                // trying to fix the icalendar file to condition "X-MS-OLK-FORCEINSPECTOROPEN:TRUE"
+                                if (null == newMailItem && ".ics" == Path.GetExtension(inFileName).ToLower())
+                                {
+                                    string input = File.ReadAllText(inFileName);
+                                    input = input.ToUpper();
+                                    input = input.Replace("METHOD:PUBLISH", "X-MS-OLK-FORCEINSPECTOROPEN:TRUE\r\nMETHOD:PUBLISH");
+                                    File.WriteAllText(inFileName, input);
+
+                                    newMailItem = nameSpace.OpenSharedItem(inFileName);
+                                }
+                                
+                            }
+
+                            if (null != newMailItem)
+                            {
+                                Type existsMessageClass = newMailItem.GetType();
+                                try
+                                {
+                                    if ((inFileNames.Length > 1) && Directory.Exists(inFileNames[1]) && (null != newMailItem as NetOffice.COMObject))
+                                    {
+                                        List<Attachment> atts = GetAttachmentsFromItem(newMailItem);
+                                        List<string> list = new List<string>();
+                                        foreach (Attachment att in atts)
+                                        {
+                                            string attPath = GetAttachmentSavePath(inFileNames[1], att.FileName);
+                                            if (null == attPath)
+                                            {
+                                                Tracer.Instance.TraceWL3("Skipped attachment with invalid file name: {0}", att.FileName);
+                                                continue;
+                                            }
+                                            att.SaveAsFile(attPath);
+                                            list.Add(Path.GetFileName(attPath));
+                                        }
+                                        Result[1] = string.Join("|", list.ToArray());
+                                    }
+                                }
+                                catch (Exception)
+                                {
+                                    Tracer.Instance.TraceWL3("Failed extract attachments from file: {0}", inFileName);
+                                }
+
+                                try
+                                {
+                                    sFileTitle = sFileTitle + "_" + existsMessageClass.Name + ".html";
+                                    sFileTitle = Path.Combine(sFileDir, sFileTitle);
+                                    if (SaveOutlookItem(newMailItem, sFileTitle))
+                                    {
+                                        Result[0] = sFileTitle;
+                                    }
+                                }
+                                finally // logic without "finally" can be cause incorrect deletation of the file and exception into desktop
+                                {
+                                    CloseOutlookItem(newMailItem);
+                                }
+                            }
+                            else
+                            {
+                                Tracer.Instance.TraceWL3("Failed create html document from file: {0}", inFileName);
+                            }
+                        }
+
+                        oDeletingThread.AddFileName(inFileName);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Tracer.Instance.TraceWL3("Exception: {0}", e.ToString());
+                    Result[1] = string.Empty;
+                }
+            }
+            return Result;
+        }
+
         /// <summary>
         /// Overridden PutOptionSpecific
         /// </summary>
@@ -945,7 +1077,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             {
                 // GetActiveMailItem can return null, in which case the one-element list holds
                 // null.
-                new ListOfMailItemWithSelectionConvertor(new List<MailItem>() { GetActiveMailItem() }, SettingsCreatePDF, this)
+                new ListOfMailItemConvertor(new List<MailItem>() { GetActiveMailItem() }, SettingsCreatePDF, this)
                     .Convert();
             }
             else
@@ -1381,6 +1513,68 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 }
             }
             return outputFormat;
+        }
+
+        private bool CloseOutlookItem(object item)
+        {
+            bool res = false;
+
+            try
+            {
+                Type typeItem = item.GetType();
+                System.Reflection.MethodInfo mi = typeItem.GetMethod("Close");
+                if (mi != null)
+                {
+                    mi.Invoke(item, new object[] { OlInspectorClose.olDiscard });
+                    res = true;
+                }
+
+                // Disposable objects need to be disposed
+                System.Reflection.MethodInfo mid = typeItem.GetMethod("Dispose", System.Type.EmptyTypes);
+                if (mid != null)
+                {
+                    mid.Invoke(item, null);
+                }
+                
+                item = null;
+            }
+            catch (Exception e)
+            {
+                Tracer.Instance.TraceWL3("Exception: CloseOutlookItem {0}", e.Message);
+                res = false;
+            }
+
+            return res;
+        }
+
+        private List<Attachment> GetAttachmentsFromItem(object item)
+        {
+            List<Attachment> listOfAttachments = new List<Attachment>();
+
+            Attachments attachments = ObjectReflection.GetPropertyValue(item, "Attachments") as Attachments;
+            if (null != attachments)
+            {
+                for (int nAttachment = attachments.Count; nAttachment > 0; nAttachment--)
+                {
+                    if (!IsEmbeddedAttachment(attachments[nAttachment]))
+                    {
+                        listOfAttachments.Add(attachments[nAttachment]);
+                    }
+                }
+            }
+            return listOfAttachments;
+        }
+
+        private static string GetAttachmentSavePath(string folder, string fileName)
+        {
+            string name = Path.GetFileName(fileName ?? string.Empty);
+            if (string.IsNullOrEmpty(name) || name == "." || name == "..")
+            {
+                return null;
+            }
+            string baseDir = Path.GetFullPath(string.IsNullOrEmpty(folder) ? "." : folder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string fullPath = Path.GetFullPath(Path.Combine(baseDir, name));
+            return fullPath.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase) ? fullPath : null;
         }
 
         #endregion        

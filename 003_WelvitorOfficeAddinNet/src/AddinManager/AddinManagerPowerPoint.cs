@@ -279,11 +279,11 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                     }
 
                     // The dialog starts in the folder FileUtilities derives from the settings,
-                    // unless the target is RootFolder; then it starts in the user's Documents
+                    // unless the target is SpecificFolder; then it starts in the user's Documents
                     // folder. The presentation's current name is proposed.
                     var saveFileDialog = new SaveFileDialog
                                              {
-                                                 InitialDirectory = SettingsCreatePDF.TargetFolderType != PDFTargetFolderType.RootFolder
+                                                 InitialDirectory = SettingsCreatePDF.TargetFolderType != PDFTargetFolderType.SpecificFolder
                                                  ? FileUtilities.GetInitialDirectory(SettingsCreatePDF, "")
                                                  : System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal),
                                                  FileName = activeDocument.Name,

@@ -9,12 +9,13 @@
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using Welvitor.OfficeAddin.Net.Common.LogUtils;
 using Welvitor.OfficeAddin.Net.Connect;
-using Welvitor.OfficeAddin.Net.ExtensionMethods;
+using ExtensionMethods;
 using Welvitor.OfficeAddin.Net.Convertor;
 using Welvitor.OfficeAddin.Net.Utils;
 using Welvitor.OfficeAddin.Net.Common.Enums;
@@ -230,7 +231,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
                     SaveFileDialog saveFileDialog = new SaveFileDialog
                     {
-                        InitialDirectory = (SettingsCreatePDF.TargetFolderType != PDFTargetFolderType.DefaultFolder) ? FileUtilities.GetInitialDirectory(SettingsCreatePDF, "") : Environment.GetFolderPath(Environment.SpecialFolder.Personal),
+                        InitialDirectory = (SettingsCreatePDF.TargetFolderType != PDFTargetFolderType.SpecificFolder) ? FileUtilities.GetInitialDirectory(SettingsCreatePDF, "") : Environment.GetFolderPath(Environment.SpecialFolder.Personal),
                         FileName = activeDocument.Name,
                         Filter = "Word file|*.doc;*.docx|All Files (*.*)|*.*",
                         FilterIndex = 1
@@ -326,9 +327,35 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             }
         }
 
+        /// <summary>
+        /// A hidden Word saves the selected text as a temporary document, which is converted like a
+        /// file into a PDF named after the active document, at the place the settings choose (the
+        /// Save As dialog when PromptForFilename is on). The temporary folder is removed on every
+        /// path, as for a selection in an Outlook mail.
+        /// </summary>
         private void ConvertSelectedTextToPDF()
         {
+            using (StackTracer stackTracer = new StackTracer("ConvertSelectedTextToPDF"))
+            {
+                NetOffice.WordApi.Application wordApplication = ((ConnectWord)ConnectBase).WordApplication;
+                string targetPDF = FileUtilities.ChoosePDFFileName(SettingsCreatePDF, wordApplication.ActiveDocument.FullName);
+                if (string.IsNullOrEmpty(targetPDF))
+                    return;
+
+                ConvertedFileInfo cfi = new ConvertedFileInfo(Path.GetFileName(targetPDF), Path.GetDirectoryName(targetPDF), "", GroupingPDF.None);
+                cfi.OverwritePDF = true;
+                try
+                {
+                    if (SaveSelectionToTempFile(wordApplication.Selection, cfi) && ConvertTempFileToPDF(cfi))
+                        cfi.MoveTempPDFToTargetPDF();
+                }
+                finally
+                {
+                    Directory.Delete(cfi.TempFolder, true);
+                }
+            }
         }
+
         private bool SaveSelectionToTempFile(Selection selection, ConvertedFileInfo cfi)
         {
             using (StackTracer stackTracer = new StackTracer("SaveSelectionToTempFile", selection, cfi))

@@ -244,8 +244,8 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
 	        			true);
 
 	               	// Set properties
-	               	welvitorMenuParent.Caption = this.ContextName;	               	
-	               	welvitorMenuParent.Tag = this.ContextName;	               	
+	               	welvitorMenuParent.Caption = ContextName;	               	
+	               	welvitorMenuParent.Tag = ContextName;	               	
 	                
 	               	// Add controls to custom pop-up in specific order
 	               	CreateWelvitorMenuItem(

@@ -451,16 +451,16 @@ namespace Welvitor.OfficeAddin.Net.Connect
                     switch (index)
                     {
                         case 0:
-                            label = "General_Settings_TargetPath_SystemFolder";
+                            label = mapStrings["General_Settings_TargetPath_SystemFolder"];
                             break;
                         case 1:
-                            label = "General_Settings_TargetPath_SpecificFolder";
+                            label = mapStrings["General_Settings_TargetPath_SpecificFolder"];
                             break;
                         case 2:
-                            label = "General_Settings_TargetPath_RecentFolder";
+                            label = mapStrings["General_Settings_TargetPath_RecentFolder"];
                             break;
                         case 3:
-                            label = "General_Settings_TargetPath_OriginalFileFolder";
+                            label = mapStrings["General_Settings_TargetPath_OriginalFileFolder"];
                             break;
                     }
                 }

@@ -139,7 +139,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
                         {
                             if (IsActiveExplorerInFocus)
                             {
-                                using (var selecion = new ComUtils.AutoReleaseNetOffice<Selection>(((_Explorer)ActiveExplorer).Selection))
+                                using (var selecion = new Wrappers.ComUtils.AutoReleaseNetOffice<Selection>(((_Explorer)ActiveExplorer).Selection))
                                 {
                                     if (!bDisabledCreationFromSelectedText && selecion.NetOfficeObject.Count > 0)
                                     {
@@ -1072,7 +1072,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
                 bool isAfterMailComposedExplorer;
                 string strSuffix;
 
-                strTypeName = ComUtils.ComHelper.GetTypeName(control.Context);
+                strTypeName = Wrappers.ComUtils.ComHelper.GetTypeName(control.Context);
                 isAfterMailComposedExplorer = false;
                 if (strTypeName.Equals("_Explorer"))
                 {
@@ -1240,11 +1240,11 @@ namespace Welvitor.OfficeAddin.Net.Connect
                     switch (index)
                     {
                         case 0:
-                            return "General_Settings_TargetPath_SystemFolder";
+                            return mapStrings["General_Settings_TargetPath_SystemFolder"];
                         case 1:
-                            return "General_Settings_TargetPath_SpecificFolder";
+                            return mapStrings["General_Settings_TargetPath_SpecificFolder"];
                         case 2:
-                            return "General_Settings_TargetPath_RecentFolder";
+                            return mapStrings["General_Settings_TargetPath_RecentFolder"];
                         default:
                             break;
                     }

@@ -317,7 +317,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
       {
         if (control.Id.EndsWith(PowerPointSettingsLayoutComboBoxId))
         {
-          ((SettingsPowerPoint)this.AddinManager.SettingsCreatePDF).SlidesLayout = (enSlidesLayout)selectedIndex;
+          ((SettingsPowerPoint)this.AddinManager.SettingsCreatePDF).SlidesLayout = (Welvitor.PdfCommon.Net.Enums.Creator.Preprocessing.SlidesLayout)selectedIndex;
         }
         else
         {

@@ -1,9 +1,10 @@
 using System;
 using System.Windows.Forms;
 using Welvitor.OfficeAddin.Net.Common.LogUtils;
-using Welvitor.OfficeAddin.Net.ExtensionMethods;
+using ExtensionMethods;
 using Welvitor.OfficeAddin.Net.UI.Properties;
 using NetOffice.WordApi;
+using Welvitor.PdfCommon.Net.Interfaces.Creator;
 
 namespace Welvitor.OfficeAddin.Net.OfficeDocumentProperties
 {
@@ -18,10 +19,10 @@ namespace Welvitor.OfficeAddin.Net.OfficeDocumentProperties
     {
     }
 
-    public override void ApplyToPDFCreator(IConverterSettings converterSettings,
+    public override void ApplyToPDFCreator(OfficeCreatorBase pdfCreator,
       AddinManager.AddinManagerBase addinManager)
     {
-      using (var st = new StackTracer("ApplyWordDocumentSpecificSettings", converterSettings, addinManager))
+      using (var st = new StackTracer("ApplyWordDocumentSpecificSettings", pdfCreator, addinManager))
       {
         NetOffice.WordApi.Application msWordApplication = null; //to keep track if this extractor had opened the file or not
         Document document = null;
@@ -48,19 +49,19 @@ namespace Welvitor.OfficeAddin.Net.OfficeDocumentProperties
             {
               if (item.Name == "Title" && (!string.IsNullOrEmpty((string)item.Value)))
               {
-                converterSettings.SetTitle((string)item.Value);
+                pdfCreator.DocumentTitle = (string)item.Value;
               }
               if (item.Name == "Subject" && (!string.IsNullOrEmpty((string)item.Value)))
               {
-                converterSettings.SetSubject((string)item.Value);
+                pdfCreator.DocumentSubject = (string)item.Value;
               }
               if (item.Name == "Author" && (!string.IsNullOrEmpty((string)item.Value)))
               {
-                converterSettings.SetAuthor((string)item.Value);
+                pdfCreator.DocumentAuthor = (string)item.Value;
               }
               if (item.Name == "Hyperlink base" && !string.IsNullOrEmpty((string)item.Value))
               {
-                converterSettings.SetHyperlinkBase((string)item.Value);
+                Tracer.Instance.TraceWL3("Hyperlink base (no creator option): {0}", (string)item.Value);
               }
             }
           }

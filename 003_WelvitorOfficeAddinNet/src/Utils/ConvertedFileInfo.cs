@@ -284,5 +284,51 @@ namespace Welvitor.OfficeAddin.Net.Utils
             }
         }
 
+        /// <summary>
+        /// Gets the temporary PDF of a portfolio item, from which the engine builds the package.
+        /// </summary>
+        public String TempPDFFullName
+        {
+            get
+            {
+                return TargetTempFileName;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets whether an existing target PDF is replaced; otherwise a number is appended
+        /// to the new file's name. Must be set before TargetFullName is first read.
+        /// </summary>
+        public bool OverwritePDF
+        {
+            get
+            {
+                return FileExistAction.Overwrite == this.FileExistAction;
+            }
+            set
+            {
+                this.FileExistAction = value ? FileExistAction.Overwrite : FileExistAction.RenameOnClash;
+            }
+        }
+
+        /// <summary>
+        /// Moves the finished temporary PDF (in Together mode the package) to TargetFullName,
+        /// replacing a file of that name. A missing temporary PDF, as after a failed conversion,
+        /// leaves everything as it is. TempFolder is left for the caller to delete.
+        /// </summary>
+        public void MoveTempPDFToTargetPDF()
+        {
+            string tempPDF = ( GroupingPDF.Together == this.MultipleEmailsTo ) ? TargetTempPortfolioFileName : Path.Combine( TempFolder, Path.GetFileName( TargetFullName ) );
+            if ( !File.Exists( tempPDF ) )
+            {
+                return;
+            }
+            if ( File.Exists( TargetFullName ) )
+            {
+                File.Delete( TargetFullName );
+            }
+            File.Move( tempPDF, TargetFullName );
+        }
+
     } // class
 } // namespace

@@ -45,6 +45,7 @@ namespace Welvitor.OfficeAddin.Net.Wrappers
         protected override void Initialize()
         {
             Item = Inspector.CurrentItem as MailItem;
+            if (Item == null) return;
 
             Item.OpenEvent      += Item_Open;
             Item.WriteEvent     += Item_Write;
@@ -72,9 +73,12 @@ namespace Welvitor.OfficeAddin.Net.Wrappers
 
         protected override void Close()
         {
-            Item.WriteEvent -= Item_Write;
-            Item.OpenEvent  -= Item_Open;
-            Item.CloseEvent -= Item_Close;
+            if (Item != null)
+            {
+                Item.WriteEvent -= Item_Write;
+                Item.OpenEvent  -= Item_Open;
+                Item.CloseEvent -= Item_Close;
+            }
 
             Item = null;
 

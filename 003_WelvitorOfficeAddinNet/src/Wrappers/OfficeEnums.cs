@@ -11,7 +11,10 @@ namespace Welvitor.OfficeAddin.Net.Wrappers
         Office2003 = 11,
         Office2007 = 12,
         Office2010 = 14,
-        Office2013 = 15
+        Office2013 = 15,
+        Office11 = Office2003,
+        Office12 = Office2007,
+        Office14 = Office2010
     }
 
     public enum ResultIsSelectedText

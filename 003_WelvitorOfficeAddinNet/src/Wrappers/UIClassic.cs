@@ -136,7 +136,7 @@ namespace Welvitor.OfficeAddin.Net.Wrappers
 
         #region DICTIONARY
 
-        private Dictionary<CommandBarButton, CommandBarButton_ClickEventHandler> _dictionary;
+        private Dictionary<CommandBarButton, CommandBarButton_ClickEventHandler> _dictionary = new Dictionary<CommandBarButton, CommandBarButton_ClickEventHandler>();
 
         #endregion
 

@@ -107,7 +107,7 @@ namespace Welvitor.OfficeAddin.Net.Convertor.MSOutlook
         /// </returns>
         protected override bool ConvertListItemToPDF(MailItem entity, ConvertedFileInfo cfi, out string targetPDFFullName)
         {
-            bool ret = addinManagerOutlook.ConvertMailItemToPDF(entity, cfi);
+            bool ret = addinManagerOutlook.ConvertMailItemSelectionToPDF(entity, cfi);
             targetPDFFullName = cfi.TargetFullName;
             return ret;
         }

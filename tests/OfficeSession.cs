@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using OfficeHost;
+
+namespace Welvitor.Tests
+{
+    /// <summary>
+    /// One run of an Office program with the add-in loaded through the host, in a folder of its own: HOME and the
+    /// settings folder point there, and the add-in's INI file starts with the given settings (by default no Save-As
+    /// prompt, no PDF opened afterwards, PDFs beside the source). Dialogs the add-in shows are answered by the queued
+    /// answers (a button text, or a file path for a Save/Open dialog) and recorded; an unexpected one is cancelled.
+    /// </summary>
+    public sealed class OfficeSession : IDisposable
+    {
+        private static readonly string[] NoDialogs = { "PromptForFilename=False", "OpenPDFFileAfterCreation=False", "TargetFolderType=OriginalFileFolder" };
+        private readonly Queue<string> answers = new Queue<string>();
+        private readonly Timer timer = new Timer { Interval = 50 };
+        private readonly string oldHome = Environment.GetEnvironmentVariable("HOME");
+
+        public OfficeSession(string program, string version = "16", params string[] settings)
+        {
+            Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "wts_" + Guid.NewGuid().ToString("N"))).FullName;
+            Environment.SetEnvironmentVariable("HOME", Dir);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Dir, ".config"));
+            Directory.CreateDirectory(SettingsFolder);
+            string ini = char.ToUpper(program[0]) + program.Substring(1).Replace("point", "Point");
+            File.WriteAllLines(Path.Combine(SettingsFolder, "Welvitor" + ini + "Addin.ini"), new[] { "[Settings]" }.Concat(NoDialogs).Concat(settings));
+            timer.Tick += (sender, e) => AnswerDialogs();
+            timer.Start();
+            Host = new Host(program, version) { Out = new StringWriter(), Error = new StringWriter() };
+        }
+
+        public Host Host { get; }
+
+        public string Dir { get; }
+
+        public string SettingsFolder => Path.Combine(Dir, ".config", "Welvitor");
+
+        /// <summary>Each dialog shown: its title, then the texts of its controls.</summary>
+        public List<string> Dialogs { get; } = new List<string>();
+
+        public string Write(string name, string text)
+        {
+            string path = Path.Combine(Dir, name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        /// <summary>Opens the files and starts the program with the add-in.</summary>
+        public OfficeSession Start(params string[] files)
+        {
+            Host.Open(files);
+            Host.Start();
+            return this;
+        }
+
+        public void Answer(params string[] buttonsOrFiles)
+        {
+            foreach (var answer in buttonsOrFiles)
+                answers.Enqueue(answer);
+        }
+
+        private void AnswerDialogs()
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+            {
+                var controls = Walk(form).ToList();
+                Dialogs.Add(form.Text + ": " + string.Join(" | ", controls.Select(c => c.Text).Where(t => !string.IsNullOrEmpty(t))));
+                string answer = answers.Count > 0 ? answers.Dequeue() : "Cancel";
+                if (answer.Contains("/"))
+                {
+                    // a file dialog: type the path into its file name box and save/open
+                    var nameBox = controls.OfType<ComboBox>().Where(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Cast<Control>()
+                        .Concat(controls.OfType<TextBox>()).First(c => c.Visible && c.Enabled);
+                    nameBox.Text = answer;
+                    answer = controls.OfType<Button>().Any(b => b.Text == "Save") ? "Save" : "Open";
+                }
+                var button = controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == answer)
+                             ?? controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Cancel");
+                if (button != null)
+                    button.PerformClick();
+                else
+                    form.Close();
+            }
+        }
+
+        private static IEnumerable<Control> Walk(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (var inner in Walk(child))
+                    yield return inner;
+            }
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (Host.Connect != null)
+                    Host.Stop();
+            }
+            finally
+            {
+                timer.Dispose();
+                Environment.SetEnvironmentVariable("HOME", oldHome);
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+                Directory.Delete(Dir, true);
+            }
+        }
+    }
+}
