@@ -28,12 +28,6 @@ namespace Welvitor.Tests
             return path;
         }
 
-        private static string PdfText(string path)
-        {
-            using (var pdf = PdfDocument.Open(path))
-                return string.Join("\n", pdf.GetPages().Select(p => p.Text));
-        }
-
         [Fact]
         public void TextFileBecomesPdfWithTextAndDocumentInformation()
         {
@@ -41,7 +35,7 @@ namespace Welvitor.Tests
             using (var creator = new LanviTiaWordCreator { TargetPath = pdf, DocumentTitle = "Quarterly report", DocumentAuthor = "Ann Lee", TargetFileAction = FileActionType.Overwrite })
                 Assert.Equal(CreationResult.Success, creator.Create(Write("report.txt", "Revenue grew by nine percent.")));
 
-            Assert.Contains("Revenue grew by nine percent.", PdfText(pdf));
+            Assert.Contains("Revenue grew by nine percent.", OfficeSession.PdfText(pdf));
             using (var doc = PdfDocument.Open(pdf))
             {
                 Assert.Equal("Quarterly report", doc.Information.Title);

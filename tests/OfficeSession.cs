@@ -3,27 +3,36 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using OfficeHost;
+using UglyToad.PdfPig;
 
 namespace Welvitor.Tests
 {
     /// <summary>
-    /// One run of an Office program with the add-in loaded through the host, in a folder of its own: HOME and the
-    /// settings folder point there, and the add-in's INI file starts with the given settings (by default no Save-As
-    /// prompt, no PDF opened afterwards, PDFs beside the source). Dialogs the add-in shows are answered by the queued
-    /// answers (a button text, or a file path for a Save/Open dialog) and recorded; an unexpected one is cancelled.
+    /// One run of an Office program with the add-in loaded through the host, in a folder of its own: the settings
+    /// folder points there, and the add-in's INI file starts with the given settings (by default no Save-As prompt, no
+    /// PDF opened afterwards, PDFs beside the source). Dialogs the add-in shows are answered by the queued answers (a
+    /// button text, or a file path for a Save/Open dialog) and recorded; an unexpected one is cancelled. EngineLog
+    /// turns on the engine's log of the options it receives (registry value PluginLog).
     /// </summary>
     public sealed class OfficeSession : IDisposable
     {
+        public static string PdfText(string path)
+        {
+            using (var pdf = PdfDocument.Open(path))
+                return string.Join("\n", pdf.GetPages().Select(p => p.Text));
+        }
+
         private static readonly string[] NoDialogs = { "PromptForFilename=False", "OpenPDFFileAfterCreation=False", "TargetFolderType=OriginalFileFolder" };
         private readonly Queue<string> answers = new Queue<string>();
         private readonly Timer timer = new Timer { Interval = 50 };
-        private readonly string oldHome = Environment.GetEnvironmentVariable("HOME");
+        private const string ProductKey = @"Software\WELVITOR\PRO";
+        private string engineLog;
 
         public OfficeSession(string program, string version = "16", params string[] settings)
         {
             Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "wts_" + Guid.NewGuid().ToString("N"))).FullName;
-            Environment.SetEnvironmentVariable("HOME", Dir);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Dir, ".config"));
             Directory.CreateDirectory(SettingsFolder);
             string ini = char.ToUpper(program[0]) + program.Substring(1).Replace("point", "Point");
@@ -56,6 +65,22 @@ namespace Welvitor.Tests
             Host.Open(files);
             Host.Start();
             return this;
+        }
+
+        /// <summary>What the engine has logged since the first read (SetOption and Print lines).</summary>
+        public string EngineLog
+        {
+            get
+            {
+                if (engineLog == null)
+                {
+                    engineLog = Path.Combine(Dir, "engine.log");
+                    File.WriteAllText(engineLog, "");
+                    using (var key = Registry.CurrentUser.CreateSubKey(ProductKey))
+                        key.SetValue("PluginLog", engineLog);
+                }
+                return File.ReadAllText(engineLog);
+            }
         }
 
         public void Answer(params string[] buttonsOrFiles)
@@ -108,7 +133,9 @@ namespace Welvitor.Tests
             finally
             {
                 timer.Dispose();
-                Environment.SetEnvironmentVariable("HOME", oldHome);
+                if (engineLog != null)
+                    using (var key = Registry.CurrentUser.CreateSubKey(ProductKey))
+                        key.DeleteValue("PluginLog", false);
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
                 Directory.Delete(Dir, true);
             }
