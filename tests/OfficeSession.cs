@@ -28,6 +28,8 @@ namespace Welvitor.Tests
         private readonly Queue<string> answers = new Queue<string>();
         private readonly Timer timer = new Timer { Interval = 50 };
         private const string ProductKey = @"Software\WELVITOR\PRO";
+        private static readonly string Outbox = Path.Combine(Environment.GetEnvironmentVariable("HOME"), ".local/share/MailClient/Outbox");
+        private readonly string[] oldMail = Directory.Exists(Outbox) ? Directory.GetDirectories(Outbox) : new string[0];
         private string engineLog;
 
         public OfficeSession(string program, string version = "16", params string[] settings)
@@ -83,6 +85,9 @@ namespace Welvitor.Tests
             }
         }
 
+        /// <summary>The messages the mail client stand-in received during this session (its outbox folders), oldest first.</summary>
+        public List<string> SentMail => Directory.Exists(Outbox) ? Directory.GetDirectories(Outbox).Except(oldMail).OrderBy(d => d).ToList() : new List<string>();
+
         public void Answer(params string[] buttonsOrFiles)
         {
             foreach (var answer in buttonsOrFiles)
@@ -133,6 +138,7 @@ namespace Welvitor.Tests
             finally
             {
                 timer.Dispose();
+                SentMail.ForEach(d => Directory.Delete(d, true));
                 if (engineLog != null)
                     using (var key = Registry.CurrentUser.CreateSubKey(ProductKey))
                         key.DeleteValue("PluginLog", false);

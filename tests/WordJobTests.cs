@@ -92,10 +92,7 @@ namespace Welvitor.Tests
                 output.Dispose();
 
                 Assert.Contains("mailme.pdf", output.Text);
-                string outbox = Path.Combine(System.Environment.GetEnvironmentVariable("HOME"), ".local/share/MailClient/Outbox");
-                string sent = new DirectoryInfo(outbox).GetDirectories().OrderBy(d => d.CreationTimeUtc).Last().FullName;
-                Assert.Contains("Please find the contract.", OfficeSession.PdfText(Path.Combine(sent, "mailme.pdf")));
-                Directory.Delete(sent, true);
+                Assert.Contains("Please find the contract.", OfficeSession.PdfText(Path.Combine(office.SentMail.Single(), "mailme.pdf")));
             }
         }
 
