@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using OfficeHost;
@@ -99,7 +100,9 @@ namespace Welvitor.Tests
             foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
             {
                 var controls = Walk(form).ToList();
-                Dialogs.Add(form.Text + ": " + string.Join(" | ", controls.Select(c => c.Text).Where(t => !string.IsNullOrEmpty(t))));
+                // a message box draws its text itself (Mono keeps it in msgbox_text)
+                var message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form);
+                Dialogs.Add(form.Text + ": " + string.Join(" | ", new[] { message }.Concat(controls.Select(c => c.Text)).Where(t => !string.IsNullOrEmpty(t as string))));
                 string answer = answers.Count > 0 ? answers.Dequeue() : "Cancel";
                 if (answer.Contains("/"))
                 {

@@ -161,14 +161,17 @@ namespace OfficeHost
         }
 
         /// <summary>
-        /// Outlook: opens the item at this 1-based position of the current folder in an inspector (the item's Open event,
-        /// NewInspector, the inspector's Activate), which takes the focus from the explorer (Deactivate).
+        /// Outlook: opens the item at this 1-based position of the current folder in an inspector, as a double click on it
+        /// in the explorer does (it becomes the selected item; the item's Open event, NewInspector, the inspector's
+        /// Activate), which takes the focus from the explorer (Deactivate).
         /// </summary>
         public bool OpenItem(int position)
         {
             return Step("open item", () =>
             {
                 var item = Item(position);
+                if (!Explorer.Selection.Contains(item))
+                    Explorer.Select(item);
                 bool fromExplorer = !InspectorHasFocus;
                 var inspector = Outlook.OpenInspector(item);
                 if (inspector == null)
