@@ -23,6 +23,8 @@ namespace Welvitor.Tests
             using (var office = new OfficeSession(program, version))
             {
                 office.Start();
+                string helpFile = Path.Combine(Path.GetTempPath(), "Welvitor", "WelvitorOfficeAddin.html");
+                Assert.True(File.Exists(helpFile));
                 var connect = office.Host.Connect;
                 if (office.Host.HasRibbon)
                 {
@@ -39,6 +41,7 @@ namespace Welvitor.Tests
                 }
 
                 office.Host.Stop();
+                Assert.False(File.Exists(helpFile));
                 Assert.Empty(office.Dialogs);
                 Assert.Contains("[Settings]", File.ReadAllText(Directory.GetFiles(office.SettingsFolder, "Welvitor*Addin.ini").Single()));
             }

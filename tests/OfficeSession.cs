@@ -26,7 +26,7 @@ namespace Welvitor.Tests
         }
 
         private static readonly string[] NoDialogs = { "PromptForFilename=False", "OpenPDFFileAfterCreation=False", "TargetFolderType=OriginalFileFolder" };
-        private readonly Queue<string> answers = new Queue<string>();
+        private readonly Queue<object> answers = new Queue<object>();
         private readonly Timer timer = new Timer { Interval = 50 };
         private const string ProductKey = @"Software\WELVITOR\PRO";
         private static readonly string Outbox = Path.Combine(Environment.GetEnvironmentVariable("HOME"), ".local/share/MailClient/Outbox");
@@ -89,10 +89,22 @@ namespace Welvitor.Tests
         /// <summary>The messages the mail client stand-in received during this session (its outbox folders), oldest first.</summary>
         public List<string> SentMail => Directory.Exists(Outbox) ? Directory.GetDirectories(Outbox).Except(oldMail).OrderBy(d => d).ToList() : new List<string>();
 
-        public void Answer(params string[] buttonsOrFiles)
+        /// <summary>Queues answers: a button text, a file path, or a function that works in the dialog and returns the button.</summary>
+        public void Answer(params object[] answersInOrder)
         {
-            foreach (var answer in buttonsOrFiles)
+            foreach (var answer in answersInOrder)
                 answers.Enqueue(answer);
+        }
+
+        /// <summary>The controls of a dialog, all levels down.</summary>
+        public static IEnumerable<Control> Walk(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (var inner in Walk(child))
+                    yield return inner;
+            }
         }
 
         private void AnswerDialogs()
@@ -103,7 +115,8 @@ namespace Welvitor.Tests
                 // a message box draws its text itself (Mono keeps it in msgbox_text)
                 var message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form);
                 Dialogs.Add(form.Text + ": " + string.Join(" | ", new[] { message }.Concat(controls.Select(c => c.Text)).Where(t => !string.IsNullOrEmpty(t as string))));
-                string answer = answers.Count > 0 ? answers.Dequeue() : "Cancel";
+                object next = answers.Count > 0 ? answers.Dequeue() : "Cancel";
+                string answer = next is Func<Form, string> work ? work(form) : (string)next;
                 if (answer.Contains("/"))
                 {
                     // a file dialog: type the path into its file name box and save/open
@@ -118,16 +131,6 @@ namespace Welvitor.Tests
                     button.PerformClick();
                 else
                     form.Close();
-            }
-        }
-
-        private static IEnumerable<Control> Walk(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (var inner in Walk(child))
-                    yield return inner;
             }
         }
 
