@@ -101,7 +101,7 @@ namespace OfficeModel
         protected virtual IEnumerable<string> ProgramHeaderLines() => Enumerable.Empty<string>();
 
         /// <summary>Splits text into lines; each line keeps its end ("\n" or "\r\n"), so joining them gives the text back.</summary>
-        protected static IEnumerable<string> Lines(string text)
+        internal static IEnumerable<string> Lines(string text)
         {
             int start = 0;
             while (start < text.Length)
