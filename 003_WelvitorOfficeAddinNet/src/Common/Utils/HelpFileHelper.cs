@@ -5,6 +5,7 @@
 using System;
 using System.IO;
 using Welvitor.OfficeAddin.Net.Common.LogUtils;
+using Welvitor.OfficeAddin.Net.Utils;
 
 namespace Welvitor.OfficeAddin.Net.Common.Utils
 {
@@ -61,7 +62,7 @@ namespace Welvitor.OfficeAddin.Net.Common.Utils
         /// </summary>
         private static string HelpFilePath
         {
-            get { return Path.Combine(Path.Combine(Path.GetTempPath(), "Welvitor"), HelpFileName); }
+            get { return Path.Combine(FileUtilities.GetTempDirectoryPath(), HelpFileName); }
         }
         #endregion
     }
