@@ -37,7 +37,7 @@ namespace Welvitor.Tests
                 else
                 {
                     var bars = program == "outlook" ? office.Host.Outlook.ActiveExplorer.CommandBars : (CommandBars)office.Host.Model.GetType().GetProperty("CommandBars").GetValue(office.Host.Model);
-                    Assert.Contains(bars.AllControls(), c => c.Key.StartsWith("Welvitor PDF/"));
+                    Assert.Contains(bars.AllControls(), c => c.Path.StartsWith("Welvitor PDF/"));
                 }
 
                 office.Host.Stop();

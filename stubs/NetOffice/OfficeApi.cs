@@ -249,11 +249,11 @@ namespace OfficeModel
         }
 
         /// <summary>
-        /// Every visible control of every bar, depth first, with its path ("Menu Bar/Welvitor/Create PDF").
+        /// Every control of every bar, depth first, with its path ("Menu Bar/Welvitor/Create PDF").
         /// </summary>
-        public IEnumerable<KeyValuePair<string, CommandBarControl>> AllControls()
+        public IEnumerable<(string Path, CommandBarControl Control, bool Visible)> AllControls()
         {
-            return Bars.SelectMany(b => b.Controls.Walk(b.Name));
+            return Bars.SelectMany(b => b.Controls.Walk(b.Name, true));
         }
     }
 
@@ -306,14 +306,18 @@ namespace OfficeModel
             return null;
         }
 
-        internal IEnumerable<KeyValuePair<string, CommandBarControl>> Walk(string path)
+        /// <summary>
+        /// These controls and those of their popups, depth first, with their paths below <paramref name="path"/>; a control
+        /// counts as visible when it and every popup above it are (<paramref name="visible"/> for the level above).
+        /// </summary>
+        public IEnumerable<(string Path, CommandBarControl Control, bool Visible)> Walk(string path, bool visible)
         {
             foreach (var control in Items.ToList())
             {
                 string name = path + "/" + control.Text;
-                yield return new KeyValuePair<string, CommandBarControl>(name, control);
+                yield return (name, control, visible && control.Visible);
                 if (control.Controls != null)
-                    foreach (var inner in control.Controls.Walk(name))
+                    foreach (var inner in control.Controls.Walk(name, visible && control.Visible))
                         yield return inner;
             }
         }

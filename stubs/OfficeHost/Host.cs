@@ -462,7 +462,7 @@ namespace OfficeHost
                 if (barWindow != window)
                     writer.WriteLine("host: window " + (window = barWindow));
                 writer.WriteLine("host: bar '" + bar.Name + "'" + (bar.Visible ? "" : " hidden"));
-                foreach (var c in Walk(bar.Name, bar.Controls, true))
+                foreach (var c in bar.Controls.Walk(bar.Name, true))
                     writer.WriteLine("host:   " + c.Path + (c.Control.Controls != null ? " (menu)" : "") +
                                      (string.IsNullOrEmpty(c.Control.Tag) ? "" : " tag=" + c.Control.Tag) + (c.Control.Visible ? "" : " hidden"));
             }
@@ -472,19 +472,7 @@ namespace OfficeHost
 
         private IEnumerable<(string Path, OfficeModel.CommandBarControl Control, bool Visible)> BarControls()
         {
-            return Bars().SelectMany(w => Walk(w.Bar.Name, w.Bar.Controls, true));
-        }
-
-        private static IEnumerable<(string Path, OfficeModel.CommandBarControl Control, bool Visible)> Walk(string path, OfficeModel.CommandBarControls controls, bool visible)
-        {
-            foreach (var control in controls.Items.ToList())
-            {
-                string name = path + "/" + control.Text;
-                yield return (name, control, visible && control.Visible);
-                if (control.Controls != null)
-                    foreach (var inner in Walk(name, control.Controls, visible && control.Visible))
-                        yield return inner;
-            }
+            return Bars().SelectMany(w => w.Bar.Controls.Walk(w.Bar.Name, true));
         }
 
         #endregion
