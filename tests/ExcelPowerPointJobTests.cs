@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Welvitor.OfficeAddin.Net.Common.PDFSettings;
+using UglyToad.PdfPig;
 using Welvitor.OfficeAddin.Net.Connect;
 using Xunit;
 
@@ -17,19 +18,18 @@ namespace Welvitor.Tests
         private static SettingsCreatePDF Settings(OfficeSession office) => ((ConnectBase)office.Host.Connect).AddinManager.SettingsCreatePDF;
 
         [Theory]
-        [InlineData(0), InlineData(1), InlineData(2)]
-        public void ExcelIncludeChoiceReachesTheCreator(int include)
+        [InlineData(0, "South"), InlineData(1, "North South East"), InlineData(2, "South East")]
+        public void ExcelIncludeChoicePicksTheSheetsPrinted(int include, string printed)
         {
             using (var office = new OfficeSession("excel"))
             {
-                office.Start(office.Write("budget.xlsx", Budget));
-                string log = office.EngineLog;
+                office.Start(office.Write("regions.xlsx", "#sheet: North\nN 1\n#sheet: South\nS 2\n#sheet: East\nE 3\n"));
+                Assert.True(office.Host.SelectSheets("South", "East"));
                 Assert.True(office.Host.Pick("Excel_Settings_Include_ComboBox", include));
 
                 Assert.True(office.Host.Click("Button_CreatePDF"));
-                Assert.Contains("PDFC_OPTIONS_EXCEL_PRINT_SHEETS = " + include, office.EngineLog);
-                string text = OfficeSession.PdfText(Path.Combine(office.Dir, "budget.pdf"));
-                Assert.Contains("Sales 100", text);
+                string text = OfficeSession.PdfText(Path.Combine(office.Dir, "regions.pdf"));
+                Assert.Equal(printed, string.Join(" ", new[] { "North", "South", "East" }.Where(text.Contains)));
             }
         }
 
@@ -49,7 +49,7 @@ namespace Welvitor.Tests
         }
 
         [Theory]
-        [InlineData("excel", "budget.xlsx", Budget, "Rent 40")]
+        [InlineData("excel", "budget.xlsx", Budget, "Sales 100")]
         [InlineData("powerpoint", "talk.pptx", Talk, "Agenda")]
         public void CreatePdfAndEmailHandsThePdfToTheMailClient(string program, string file, string text, string expected)
         {
@@ -81,24 +81,26 @@ namespace Welvitor.Tests
             }
         }
 
-        [Fact]
-        public void PowerPointCreatePdfWithLayoutAndCheckboxes()
+        [Theory]
+        [InlineData(0, 3), InlineData(1, 2), InlineData(2, 1), InlineData(3, 3)]
+        public void PowerPointCreatePdfWithLayoutAndCheckboxes(int layout, int pages)
         {
             using (var office = new OfficeSession("powerpoint"))
             {
-                office.Start(office.Write("talk.pptx", Talk));
+                office.Start(office.Write("talk.pptx", Talk + "---\nQuestions\n"));
                 string log = office.EngineLog;
-                Assert.True(office.Host.Pick("PowerPoint_Settings_Layout_ComboBox", 3));
+                Assert.True(office.Host.Pick("PowerPoint_Settings_Layout_ComboBox", layout));
                 Assert.True(office.Host.Check("PowerPoint_Settings_FrameSlides_CheckBox", true));
                 Assert.True(office.Host.Check("PowerPoint_Settings_AddBookmarks_CheckBox", false));
 
                 Assert.True(office.Host.Click("Button_CreatePDF"));
                 log = office.EngineLog;
-                Assert.Contains("PDFC_OPTIONS_PPT_LAYOUT = 3", log);
                 Assert.Contains("PDFC_OPTIONS_PPT_FRAMESLIDES = -1", log);
                 Assert.Contains("PDFC_OPTIONS_BOOKMARKS = 0", log);
                 string text = OfficeSession.PdfText(Path.Combine(office.Dir, "talk.pdf"));
                 Assert.True(text.IndexOf("Welcome") < text.IndexOf("Agenda"), text);
+                using (var pdf = PdfDocument.Open(Path.Combine(office.Dir, "talk.pdf")))
+                    Assert.Equal(pages, pdf.NumberOfPages);
             }
         }
 

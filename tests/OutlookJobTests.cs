@@ -27,11 +27,12 @@ namespace Welvitor.Tests
         private static string[] OutFiles(OfficeSession office) => Directory.GetFiles(Path.Combine(office.Dir, "out")).Select(Path.GetFileName).OrderBy(n => n).ToArray();
 
         [Fact]
-        public void SelectedMailsBecomeOnePdfEach()
+        public void SelectedMailsBecomeOnePdfEachWithTheMailEmbedded()
         {
             using (var office = Outlook())
             {
                 Assert.True(office.Host.Select(1, 2));
+                Assert.True(office.Host.Check("Outlook_Settings_Attachments_CheckBox", true));
                 Assert.True(office.Host.Click("Button_CreatePDFFromEmail"));
 
                 Assert.Equal(new[] { "Ann Lee_Quarterly numbers.pdf", "Carl Diaz_Offer.pdf" }, OutFiles(office));
@@ -41,6 +42,10 @@ namespace Welvitor.Tests
                     Assert.StartsWith("E-mail received on", pdf.Information.Title);
                     Assert.Contains("carl@example.com", pdf.Information.Title);
                     Assert.Equal("Offer", pdf.Information.Subject);
+                    Assert.True(pdf.Advanced.TryGetEmbeddedFiles(out var files));
+                    string mail = System.Text.Encoding.UTF8.GetString(files.Single().Bytes.ToArray());
+                    Assert.Contains("Subject: Offer", mail);
+                    Assert.Contains(System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("Price list: 10 EUR\n")), mail);
                 }
             }
         }

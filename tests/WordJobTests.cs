@@ -134,11 +134,11 @@ namespace Welvitor.Tests
         }
 
         [Fact]
-        public void CustomPaperSizesAreRegisteredAroundThePrint()
+        public void CustomPaperSizesAreRegisteredAroundThePrintAndGiveEachSectionItsPages()
         {
             using (var office = new OfficeSession("word"))
             {
-                office.Start(office.Write("label.docx", "#page: 100x150mm\nShipping label\n"));
+                office.Start(office.Write("label.docx", "#page: 100x150mm\nShipping label\n#page: 200x300mm\nPacking list\n"));
                 string printed;
                 using (var output = new NativeOutput())
                 {
@@ -151,6 +151,9 @@ namespace Welvitor.Tests
                 int printing = printed.IndexOf("Conversion state: Success");
                 int removed = printed.IndexOf("Spooler: form 'CustomForm(1)_3x5' removed");
                 Assert.True(added >= 0 && added < printing && printing < removed, printed);
+                using (var pdf = PdfDocument.Open(Path.Combine(office.Dir, "label.pdf")))
+                    Assert.Equal(new[] { "283x425 Shipping label", "567x850 Packing list" },
+                        pdf.GetPages().Select(p => $"{p.Width:0}x{p.Height:0} {p.Text}"));
             }
         }
 

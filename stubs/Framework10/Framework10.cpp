@@ -1,8 +1,8 @@
 // Framework10.cpp - stand-in for the native Framework10.dll PDF engine (the virtual printer behind the PDF creator),
 // written from its callers: Welvitor.PdfCommon.Net Api/Creator/NativeMethods.cs, CreatorBase.cs, CommonSettings.cs.
 // It "prints" the text of the source file (or of a document object reached through IPrintableDocument) into a real
-// PDF made with libqpdf: Helvetica 10pt, one page per screenful of lines, document information, append, portfolio,
-// encryption and viewer options. Built by Welvitor.PdfCommon.Net.csproj:
+// PDF made with libqpdf: Helvetica 10pt, one page per screenful of lines (a form feed or a "\x1bpage W H" line starts a
+// page), document information, append, portfolio, the original file embedded, encryption and viewer options. Built by Welvitor.PdfCommon.Net.csproj:
 //   g++ -shared -fPIC -O2 -Wall -o libFramework10.so Framework10.cpp -lqpdf
 #define POINTERHOLDER_TRANSITION 4   // qpdf 11: no PointerHolder compatibility needed
 #include <qpdf/QPDF.hh>
@@ -47,7 +47,7 @@ struct VARIANT {
 static_assert(sizeof(VARIANT) == 24, "VARIANT must be 24 bytes");
 struct GUID { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; };
 struct IUnknownVtbl { int32_t (*QueryInterface)(void*, const GUID*, void**); uint32_t (*AddRef)(void*); uint32_t (*Release)(void*); };
-struct IPrintableDocumentVtbl { IUnknownVtbl unk; int32_t (*PrintTo)(void*, const uint16_t*); };   // slot 3
+struct IPrintableDocumentVtbl { IUnknownVtbl unk; int32_t (*PrintTo)(void*, const uint16_t*, int32_t); };   // slot 3
 static const GUID IID_IPrintableDocument = { 0x5B7D2E1A, 0x4C3F, 0x4E8B, { 0x9D, 0x61, 0x2A, 0x7F, 0x0C, 0x9E, 0x3B, 0x14 } };
 static inline const IPrintableDocumentVtbl* vtbl(void* itf) { return *(const IPrintableDocumentVtbl* const*)itf; }
 
@@ -321,7 +321,10 @@ static const short kHelvetica[95] = {   // Helvetica widths (1/1000 em), WinAnsi
 static int char_width(unsigned char c) { return c >= 32 && c <= 126 ? kHelvetica[c - 32] : c == 0xA0 ? 278 : 556; }
 
 const double kFontSize = 10, kLeading = 14;
-struct Layout { double w = 595, h = 842, left = 50, right = 50, top = 50, bottom = 50; int lines = 1; };
+struct Layout {
+    double w = 595, h = 842, left = 50, right = 50, top = 50, bottom = 50;
+    std::vector<std::pair<double, double>> sizes;   // of each page, as paginate found them (w x h where the text sets none)
+};
 typedef std::vector<std::vector<std::string>> Pages;   // WinAnsi-encoded lines per page
 
 static Layout layout_of(const Provider* p) {
@@ -334,16 +337,18 @@ static Layout layout_of(const Provider* p) {
     const char* names[4] = { "PDFC_OPTIONS_PAGEMARGINLEFT", "PDFC_OPTIONS_PAGEMARGINRIGHT", "PDFC_OPTIONS_PAGEMARGINTOP", "PDFC_OPTIONS_PAGEMARGINBOTTOM" };
     for (int k = 0; k < 4; ++k) { int64_t v = opt_int(p, names[k], 0); if (v > 0) *m[k] = double(v); }
     if (L.w - L.left - L.right < 100 || L.h - L.top - L.bottom < 100) L.left = L.right = L.top = L.bottom = 50;
-    L.lines = std::max(1, int((L.h - L.top - L.bottom) / kLeading));
     return L;
 }
 
-static Pages paginate(const std::string& text, const Layout& L) {
+// A line "\x1bpage W H" (the printer command of a document whose sections have their own paper, sizes in points) is not
+// printed: it starts a new page of that size, and the pages after it keep the size.
+static Pages paginate(const std::string& text, Layout& L) {
     Pages pages(1);
-    const double maxw = (L.w - L.left - L.right) * 1000 / kFontSize;
+    double w = L.w, h = L.h;
+    L.sizes.assign(1, { w, h });
     bool any = false;
     auto emit = [&](const std::string& line) {
-        if (int(pages.back().size()) >= L.lines) pages.emplace_back();
+        if (int(pages.back().size()) >= std::max(1, int((h - L.top - L.bottom) / kLeading))) { pages.emplace_back(); L.sizes.push_back({ w, h }); }
         pages.back().push_back(line);
     };
     size_t pos = 0;
@@ -351,27 +356,47 @@ static Pages paginate(const std::string& text, const Layout& L) {
         size_t nl = text.find_first_of("\n\r\f", pos);
         if (nl == std::string::npos) nl = text.size();
         std::string raw = text.substr(pos, nl - pos), exp;
+        double pw, ph;
+        bool mark = sscanf(raw.c_str(), "\x1bpage %lf %lf", &pw, &ph) == 2 && pw > 0 && ph > 0;
+        if (mark) {
+            w = pw; h = ph;
+            if (pages.back().empty()) L.sizes.back() = { w, h }; else { pages.emplace_back(); L.sizes.push_back({ w, h }); }
+            raw.clear();
+        }
+        const double maxw = (w - L.left - L.right) * 1000 / kFontSize;
         for (char c : raw) { if (c == '\t') exp.append(4 - exp.size() % 4, ' '); else exp += c; }   // tabs every 4
         std::string win = QUtil::utf8_to_win_ansi(exp, '?'), line;
         for (unsigned char c : win) if (c >= 0x20 && c != 0x7f) line += char(c);
         if (line.find_first_not_of(' ') != std::string::npos) any = true;
         size_t start = 0;
         do {                                            // wrap at the last blank that fits
-            double w = 0; size_t cut = start, blank = std::string::npos;
-            while (cut < line.size() && w + char_width(line[cut]) <= maxw) { if (line[cut] == ' ') blank = cut; w += char_width(line[cut++]); }
+            double lw = 0; size_t cut = start, blank = std::string::npos;
+            while (cut < line.size() && lw + char_width(line[cut]) <= maxw) { if (line[cut] == ' ') blank = cut; lw += char_width(line[cut++]); }
             if (cut < line.size() && blank != std::string::npos && blank > start) cut = blank + 1;
             if (cut == start && start < line.size()) cut = start + 1;
-            emit(line.substr(start, cut - start));
+            if (!mark) emit(line.substr(start, cut - start));
             start = line.find_first_not_of(' ', cut);
         } while (start != std::string::npos);
         if (nl < text.size() && text[nl] == '\r' && nl + 1 < text.size() && text[nl + 1] == '\n') ++nl;
-        if (nl < text.size() && text[nl] == '\f' && !pages.back().empty()) pages.emplace_back();
+        if (nl < text.size() && text[nl] == '\f' && !pages.back().empty()) { pages.emplace_back(); L.sizes.push_back({ w, h }); }
         pos = nl + 1;
     }
     if (!any) return Pages();
     for (auto& pg : pages) while (!pg.empty() && pg.back().find_first_not_of(' ') == std::string::npos) pg.pop_back();
     while (!pages.empty() && pages.back().empty()) pages.pop_back();
+    L.sizes.resize(pages.size());
     return pages;
+}
+
+// A MIME multipart mail prints as its headers and its first part (the text); the other parts are its attachments.
+static std::string mail_text(std::string t) {
+    t.erase(std::remove(t.begin(), t.end(), '\r'), t.end());
+    size_t head = t.find("\n\n"), k = t.find("boundary=\"");
+    if (head == std::string::npos || k == std::string::npos || k > head) return t;
+    std::string b = "\n--" + t.substr(k + 10, t.find('"', k + 10) - k - 10);
+    size_t first = t.find(b, head), body = first == std::string::npos ? first : t.find("\n\n", first + 1);
+    if (body == std::string::npos) return t;
+    return t.substr(0, head + 2) + t.substr(body + 2, t.find(b, body) - body - 2);
 }
 
 // Reads what is to be printed; false when the source cannot be read (missing file, failing document object).
@@ -384,7 +409,9 @@ static bool printed_text(Provider* p, std::string& text) {
         int fd = mkstemp(path.data());
         if (fd < 0) return false;
         close(fd);
-        int32_t hr = vtbl(p->doc)->PrintTo(p->doc, utf16(path.data()).data());
+        int64_t what = p->kind == K_EXCEL ? opt_int(p, "PDFC_OPTIONS_EXCEL_PRINT_SHEETS", 0)   // which sheets, or which layout
+                     : p->kind == K_POWERPOINT ? opt_int(p, "PDFC_OPTIONS_PPT_LAYOUT", 0) : 0;
+        int32_t hr = vtbl(p->doc)->PrintTo(p->doc, utf16(path.data()).data(), int32_t(what));
         bool ok = hr >= 0 && read_file(path.data(), data);
         unlink(path.data());
         if (!ok) return false;
@@ -396,6 +423,7 @@ static bool printed_text(Provider* p, std::string& text) {
     text = decode_text(data);
     std::string ext = extension(p->source);
     if (!p->doc && (p->kind == K_HTML || ext == ".htm" || ext == ".html")) text = strip_html(text);
+    if (!p->doc && (ext == ".msg" || ext == ".eml")) text = mail_text(text);
     return true;
 }
 
@@ -419,15 +447,16 @@ static bool make_pages(QPDF& q, const Pages& pages, const Layout& L, Provider* p
     int n = int(pages.size());
     for (int i = 0; i < n; ++i) {
         if (!report(p, i + 1, n, "Page " + std::to_string(i + 1) + " of " + std::to_string(n))) return false;
+        double w = size_t(i) < L.sizes.size() ? L.sizes[i].first : L.w, h = size_t(i) < L.sizes.size() ? L.sizes[i].second : L.h;
         std::string cs = "BT\n/F1 " + QUtil::double_to_string(kFontSize, 0) + " Tf\n" + QUtil::double_to_string(kLeading, 0) + " TL\n" +
-            QUtil::double_to_string(L.left, 2) + " " + QUtil::double_to_string(L.h - L.top - kFontSize, 2) + " Td\n";
+            QUtil::double_to_string(L.left, 2) + " " + QUtil::double_to_string(h - L.top - kFontSize, 2) + " Td\n";
         for (size_t k = 0; k < pages[i].size(); ++k) cs += (k ? "T* " : "") + pdf_literal(pages[i][k]) + " Tj\n";
         cs += "ET\n";
         QPDFObjectHandle fonts = QPDFObjectHandle::newDictionary(), res = QPDFObjectHandle::newDictionary();
         fonts.replaceKey("/F1", font);
         res.replaceKey("/Font", fonts);
         QPDFObjectHandle page = QPDFObjectHandle::parse("<< /Type /Page >>");
-        page.replaceKey("/MediaBox", QPDFObjectHandle::newArray(QPDFObjectHandle::Rectangle(0, 0, L.w, L.h)));
+        page.replaceKey("/MediaBox", QPDFObjectHandle::newArray(QPDFObjectHandle::Rectangle(0, 0, w, h)));
         page.replaceKey("/Contents", QPDFObjectHandle::newStream(&q, cs));
         page.replaceKey("/Resources", res);
         out.push_back(q.makeIndirectObject(page));
@@ -507,6 +536,22 @@ static void write_pdf(QPDF& q, const std::string& path, const Provider* p, bool 
     if (rename(tmp.c_str(), path.c_str()) != 0) { unlink(tmp.c_str()); throw std::runtime_error("cannot replace " + path); }
 }
 
+// Embeds the file into q under its own name (numbered when the name is taken).
+static void embed_file(QPDF& q, const std::string& path, const std::string& type) {
+    QPDFEmbeddedFileDocumentHelper files(q);
+    std::string name = base_name(path), stem = name, ext;
+    if (size_t dot = name.rfind('.'); dot != std::string::npos && dot > 0) { stem = name.substr(0, dot); ext = name.substr(dot); }
+    for (int k = 2; files.getEmbeddedFile(name); ++k) name = stem + " (" + std::to_string(k) + ")" + ext;
+    std::string data;
+    if (!read_file(path, data)) throw std::runtime_error("cannot read " + path);
+    std::string now = QUtil::qpdf_time_to_pdf_time(QUtil::get_current_qpdf_time());
+    QPDFEFStreamObjectHelper stream = QPDFEFStreamObjectHelper::createEFStream(q, data);
+    stream.setSubtype(type).setCreationDate(now).setModDate(now);
+    QPDFFileSpecObjectHelper spec = QPDFFileSpecObjectHelper::createFileSpec(q, name, stream);
+    spec.setDescription(path);
+    files.replaceEmbeddedFile(name, spec);
+}
+
 static void add_to_portfolio(const std::string& portfolio, const std::string& pdf, const Layout& L) {
     QPDF q;
     q.setSuppressWarnings(true);
@@ -520,18 +565,7 @@ static void add_to_portfolio(const std::string& portfolio, const std::string& pd
     QPDFObjectHandle root = q.getRoot();
     if (!root.getKey("/Collection").isDictionary()) root.replaceKey("/Collection", QPDFObjectHandle::parse("<< /Type /Collection /View /D >>"));
     root.replaceKey("/PageMode", QPDFObjectHandle::newName("/UseAttachments"));
-    QPDFEmbeddedFileDocumentHelper files(q);
-    std::string name = base_name(pdf), stem = name, ext;
-    if (size_t dot = name.rfind('.'); dot != std::string::npos && dot > 0) { stem = name.substr(0, dot); ext = name.substr(dot); }
-    for (int k = 2; files.getEmbeddedFile(name); ++k) name = stem + " (" + std::to_string(k) + ")" + ext;
-    std::string data;
-    if (!read_file(pdf, data)) throw std::runtime_error("cannot read " + pdf);
-    std::string now = QUtil::qpdf_time_to_pdf_time(QUtil::get_current_qpdf_time());
-    QPDFEFStreamObjectHelper stream = QPDFEFStreamObjectHelper::createEFStream(q, data);
-    stream.setSubtype("application/pdf").setCreationDate(now).setModDate(now);
-    QPDFFileSpecObjectHelper spec = QPDFFileSpecObjectHelper::createFileSpec(q, name, stream);
-    spec.setDescription(pdf);
-    files.replaceEmbeddedFile(name, spec);
+    embed_file(q, pdf, "application/pdf");
     write_pdf(q, portfolio, nullptr, false);
 }
 
@@ -557,6 +591,7 @@ static int do_print(Provider* p, std::string& error) {
         QPDFPageDocumentHelper doc(q);
         if (action == 3) for (auto it = made.rbegin(); it != made.rend(); ++it) doc.addPage(QPDFPageObjectHelper(*it), true);
         else for (auto& pg : made) doc.addPage(QPDFPageObjectHelper(pg), false);
+        if (!p->source.empty() && opt_bool(p, "PDFC_OPTIONS_ATTACHORIGINALFILE")) embed_file(q, p->source, "application/octet-stream");
         set_info(q, p);
         set_viewer(q, p);
         write_pdf(q, target, p, true);
@@ -609,7 +644,8 @@ static EngineState preprocess(intptr_t handle, const uint16_t* xmlFileName, cons
     try {
         std::string text;
         bool readable = printed_text(p, text);
-        Pages pages = readable ? paginate(text, layout_of(p)) : Pages();
+        Layout L = layout_of(p);
+        Pages pages = readable ? paginate(text, L) : Pages();
         size_t lines = 0;
         for (auto& pg : pages) lines += pg.size();
         std::string out = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<document kind=\"" + std::string(kind) + "\" provider=\"" + kKindName[p->kind] + "\"";

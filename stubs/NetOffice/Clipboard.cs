@@ -86,13 +86,13 @@ namespace OfficeModel
         }
 
         /// <summary>Writes the printable text, UTF-8, into the file (called by the PDF engine).</summary>
-        public void PrintTo(string path)
+        public void PrintTo(string path, int what)
         {
-            File.WriteAllText(path, PrintableText(), Utf8);
+            File.WriteAllText(path, PrintableText(what), Utf8);
         }
 
-        /// <summary>What a print of the whole document shows.</summary>
-        protected abstract string PrintableText();
+        /// <summary>What a print of the document shows; what is the engine's choice of what to print.</summary>
+        protected abstract string PrintableText(int what);
 
         /// <summary>Takes a header key that is not a property; false leaves the line (and the rest) to the body.</summary>
         protected virtual bool ReadProgramHeader(string key, string value) => false;

@@ -76,11 +76,12 @@ namespace OfficeModel
 {
     /// <summary>
     /// What the native engine stand-in (stubs/Framework10) calls on a document object handed to it: the object writes
-    /// its printable text, UTF-8, to the given file.
+    /// its printable text, UTF-8, to the given file; what is the engine's choice of what to print (Excel: the sheets,
+    /// PowerPoint: the layout; see the documents' PrintableText).
     /// </summary>
     [ComVisible(true), Guid("5B7D2E1A-4C3F-4E8B-9D61-2A7F0C9E3B14"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IPrintableDocument
     {
-        void PrintTo([MarshalAs(UnmanagedType.LPWStr)] string path);
+        void PrintTo([MarshalAs(UnmanagedType.LPWStr)] string path, int what);
     }
 }

@@ -173,11 +173,14 @@ namespace OfficeModel.Excel
             SelectedSheets = selected;
         }
 
-        /// <summary>Every sheet, each headed by its name.</summary>
-        protected override string PrintableText()
+        /// <summary>
+        /// The sheets that what names (PDFC_OPTIONS_EXCEL_PRINT_SHEETS: 0 the active sheet, 1 every sheet, 2 the selected
+        /// sheets), each headed by its name.
+        /// </summary>
+        protected override string PrintableText(int what)
         {
             var text = new StringBuilder();
-            foreach (var sheet in Sheets)
+            foreach (var sheet in Sheets.Where(s => what == 1 || (what == 2 ? SelectedSheets.Contains(s) : s == ActiveSheet)))
             {
                 if (text.Length > 0)
                     text.Append('\n');

@@ -153,14 +153,18 @@ namespace OfficeModel.PowerPoint
         /// <summary>The text of each slide, in order.</summary>
         public IReadOnlyList<string> Slides { get; }
 
-        /// <summary>Every slide, each headed "Slide n".</summary>
-        protected override string PrintableText()
+        /// <summary>
+        /// Every slide, each headed "Slide n", laid out as what (PDFC_OPTIONS_PPT_LAYOUT) says: 0 one slide a page, 1 two,
+        /// 2 six, 3 notes pages (one slide a page; the slides carry no notes). A form feed starts each page.
+        /// </summary>
+        protected override string PrintableText(int what)
         {
             var text = new StringBuilder();
+            int perPage = what == 1 ? 2 : what == 2 ? 6 : 1;
             for (int i = 0; i < Slides.Count; i++)
             {
                 if (i > 0)
-                    text.Append('\n');
+                    text.Append(i % perPage == 0 ? '\f' : '\n');
                 text.Append("Slide ").Append(i + 1).Append('\n').Append(Slides[i]);
                 if (Slides[i].Length > 0 && !Slides[i].EndsWith("\n"))
                     text.Append('\n');

@@ -4,7 +4,7 @@
 // starts a new section (a section break) with that page. <spec> is "A3", "A4", "A5", "Letter", "Legal" or
 // "<width>x<height>[mm|cm|in|pt]" (mm when no unit; a custom size), optionally followed by "portrait" or "landscape".
 // A line whose spec does not read is plain text. Without a "#page:" header the first section is A4 portrait.
-// Section-break lines are not printed.
+// A print starts each section on a page of its own size (section-break lines are not printed).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -460,8 +460,14 @@ namespace OfficeModel.Word
                 yield return "#page: " + pageHeader;
         }
 
-        /// <summary>The text without the section-break lines.</summary>
-        protected override string PrintableText() => string.Concat(Lines(Body).Where(line => PageSetup.FromLine(line) == null));
+        /// <summary>
+        /// The text, each section headed by the printer command "ESC page W H" (its paper size in whole points) in place of
+        /// its section-break line.
+        /// </summary>
+        protected override string PrintableText(int what) =>
+            PageCommand(Sections.Items[0].PageSetup) + string.Concat(Lines(Body).Select(line => PageSetup.FromLine(line) is PageSetup page ? PageCommand(page) : line));
+
+        private static string PageCommand(PageSetup page) => string.Format(CultureInfo.InvariantCulture, "\x1bpage {0:0} {1:0}\n", page.PageWidth, page.PageHeight);
     }
 
     /// <summary>
