@@ -117,13 +117,21 @@ namespace Welvitor.Tests
         {
             using (var office = Outlook())
             {
+                Assert.True(office.Host.OpenItem(2));
+                Assert.True(office.Host.SelectText("is attached"));
+                Assert.True(office.Host.Click("Button_CreatePDFFromTextSelected"));
+                string offer = OfficeSession.PdfText(Out(office, "Carl Diaz_Offer.pdf"));
+                Assert.Contains("is attached", offer);
+                Assert.DoesNotContain("Our", offer);
+
+                Assert.True(office.Host.Raise("InspectorClose"));
                 Assert.True(office.Host.OpenItem(1));
                 Assert.False(office.Host.Enabled("Button_CreatePDFFromTextSelected"));
                 Assert.True(office.Host.SelectText("the numbers"));
                 Assert.True(office.Host.Enabled("Button_CreatePDFFromTextSelected"));
 
                 Assert.True(office.Host.Click("Button_CreatePDFFromTextSelected"));
-                string text = OfficeSession.PdfText(Out(office, OutFiles(office).Single()));
+                string text = OfficeSession.PdfText(Out(office, "Ann Lee_Quarterly numbers.pdf"));
                 Assert.Contains("the numbers", text);
                 Assert.DoesNotContain("Hi Bob", text);
             }

@@ -1345,12 +1345,11 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
                 try
                 {
-                    // The pattern needs at least one character after "<body", so a bare "<body>"
-                    // tag does not match and the body is left unchanged; Singleline lets the lazy
-                    // match span lines up to the first closing tag. Dollar signs are doubled so
+                    // The pattern takes a "<body>" tag with or without attributes; Singleline lets the
+                    // lazy match span lines up to the first closing tag. Dollar signs are doubled so
                     // the selection is inserted literally, e.g. "Price $5" stays "Price $5".
                     string strHTML = Regex.Replace(mailItem.HTMLBody,
-                                                   "(<body[^>]+>)(.*?)(<\\/body>)",
+                                                   "(<body[^>]*>)(.*?)(<\\/body>)",
                                                    "$1" + (range.htmlText ?? string.Empty).Replace("$", "$$") + "$3",
                                                    RegexOptions.IgnoreCase | RegexOptions.Singleline
                                                    );

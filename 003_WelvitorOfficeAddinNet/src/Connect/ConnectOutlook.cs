@@ -508,6 +508,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
 
         private void wrapper_Activated(Office.Inspector inspector, Guid id)
         {
+            DisposeObjects();
             _activatedInspector = inspector;
             _activatedInspectorId = id;
 
@@ -533,10 +534,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
                         CommandBars_OnUpdateEvent();
                     }
                 }
-                if (isMailInspector)
-                {
-                    DisposeObjects();
-                }
+                DisposeObjects();
                 _wrappedInspectors.Remove(id);
 
                 if (id.Equals(_activatedInspectorId))
@@ -700,6 +698,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
         {
             using (var _tracer = new StackTracer("OnSelectionChange"))
             {
+                DisposeObjects();
                 bool bEnabledMultipleEmails = GetEnabledMultipleEmail();
                 if(bEnabledMultipleEmails != enabledMultipleEmails)
                 {
@@ -1575,7 +1574,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
         } // CloseApp
 
         /// <summary>
-        /// Is usefull to dispose inspectors objects. 
+        /// Is usefull to dispose inspectors objects: the cached inspector and the editor documents taken from it.
         /// </summary>
         private void DisposeObjects()
         {
@@ -1584,6 +1583,14 @@ namespace Welvitor.OfficeAddin.Net.Connect
                 if (mailInspector != null)
                 {
                     mailInspector.Dispose(true);
+                }
+                if (null != wordEditorDoc)
+                {
+                    wordEditorDoc.Dispose();
+                }
+                if (null != htmlEditorDoc)
+                {
+                    htmlEditorDoc.Dispose();
                 }
             }
             catch (Exception ex)
@@ -1597,6 +1604,8 @@ namespace Welvitor.OfficeAddin.Net.Connect
                     Marshal.ReleaseComObject(MailInspector.UnderlyingObject);
                 }
                 mailInspector = null;
+                wordEditorDoc = null;
+                htmlEditorDoc = null;
                 System.GC.Collect();
                 System.GC.WaitForPendingFinalizers();
                 System.GC.Collect();
