@@ -114,6 +114,23 @@ namespace OfficeHost
             });
         }
 
+        /// <summary>
+        /// Word, Excel, PowerPoint: a new document holding the text, never saved and named as the program names one
+        /// (Document1, Book1, Presentation1), becomes the active one.
+        /// </summary>
+        public bool New(string text)
+        {
+            return Step("new document", () =>
+            {
+                OfficeModel.TextDocument document = Word != null ? new OfficeModel.Word.Document(Word, null, text)
+                    : Excel != null ? new OfficeModel.Excel.Workbook(Excel, null, text)
+                    : PowerPoint != null ? (OfficeModel.TextDocument)new OfficeModel.PowerPoint.Presentation(PowerPoint, null, text)
+                    : throw new HostException("new: Word, Excel or PowerPoint only");
+                Say("new {0}", document.Name);
+                return true;
+            });
+        }
+
         /// <summary>Excel: selects these sheets of the active workbook; the first becomes the active sheet.</summary>
         public bool SelectSheets(params string[] names)
         {

@@ -137,8 +137,8 @@ namespace OfficeHost
         #region Start and stop
 
         /// <summary>
-        /// Loads the add-in as Office does at start-up: OnConnection, GetCustomUI, OnStartupComplete, the ribbon's onLoad
-        /// (no ribbon calls for Office 2003).
+        /// Loads the add-in as Office does at start-up: OnConnection, GetCustomUI, OnStartupComplete, the ribbon's onLoad,
+        /// then draws the ribbon (no ribbon calls for Office 2003).
         /// </summary>
         public void Start()
         {
@@ -162,6 +162,8 @@ namespace OfficeHost
                 string onLoad = (string)ribbon.Root.Attribute("onLoad");
                 if (onLoad != null)
                     Callback(onLoad, Ribbon);
+                // Office draws the ribbon once at start-up: the get-callbacks of the tab and its controls.
+                ShowRibbon(TextWriter.Null);
             }
         }
 
@@ -257,8 +259,8 @@ namespace OfficeHost
         public IList<string> ItemLabels(string id) => Items(Element(id)).Select(i => i.Value).ToList();
 
         /// <summary>
-        /// Prints the ribbon as the host shows it: each tab, group, control and context-menu entry with its label, the
-        /// state of checkBoxes and dropDowns, and enabled/visible when false.
+        /// Prints the ribbon as the host shows it: each tab, group, control and context-menu entry with its label, its
+        /// screentip and supertip, the state of checkBoxes and dropDowns, and enabled/visible when false.
         /// </summary>
         public void ShowRibbon(TextWriter writer)
         {
@@ -277,6 +279,9 @@ namespace OfficeHost
                     continue;
                 }
                 line += element.Attribute("id").Value + " '" + Label(element) + "'";
+                foreach (var tip in new[] { "Screentip", "Supertip" })
+                    if (Convert.ToString(Get(element, "get" + tip, tip.ToLowerInvariant())) is string text && text.Length > 0)
+                        line += " " + tip.ToLowerInvariant() + "='" + text + "'";
                 string kind = element.Name.LocalName;
                 if (kind == "checkBox" || kind == "toggleButton")
                     line += " pressed=" + Pressed(element).ToString().ToLowerInvariant();

@@ -29,6 +29,8 @@ Steps:
   --list-bars             print the command bars and their controls
   --call METHOD [ARGS...] call the add-in's automation object (AddIn.Object) and print the result; the arguments run
                           to the next --step (string[]: comma-separated; bool: true/false)
+  --new TEXT              Word, Excel, PowerPoint: a new, unsaved document holding TEXT (Document1, Book1,
+                          Presentation1) becomes the active one
   --select-text TEXT      Word: select TEXT in the active document; Outlook: in the open inspector's editor
   --sheets A,B            Excel: select these sheets of the active workbook (the first is the active sheet)
   --select I,J            Outlook: select items I, J (1-based positions in the current folder)
@@ -50,7 +52,7 @@ Exit code: 0, or 1 when a step failed (unknown, hidden or disabled control, miss
         private static readonly Dictionary<string, int> StepArgs = new Dictionary<string, int>
         {
             ["--click"] = 1, ["--check"] = 2, ["--pick"] = 2, ["--show-ribbon"] = 0, ["--menu"] = 1, ["--list-bars"] = 0,
-            ["--call"] = -1, ["--select-text"] = 1, ["--sheets"] = 1, ["--select"] = 1, ["--select-attachments"] = 1,
+            ["--call"] = -1, ["--new"] = 1, ["--select-text"] = 1, ["--sheets"] = 1, ["--select"] = 1, ["--select-attachments"] = 1,
             ["--open"] = 1, ["--event"] = 1, ["--context"] = 1, ["--close-context"] = 0,
         };
 
@@ -138,6 +140,7 @@ Exit code: 0, or 1 when a step failed (unknown, hidden or disabled control, miss
                     case "--menu": return host.Menu(step[1]);
                     case "--list-bars": host.ListBars(Console.Out); return true;
                     case "--call": host.Call(step[1], step.Skip(2).Cast<object>().ToArray()); return true;
+                    case "--new": return host.New(step[1]);
                     case "--select-text": return host.SelectText(step[1]);
                     case "--sheets": return host.SelectSheets(step[1].Split(','));
                     case "--select": return host.Select(step[1].Split(',').Select(s => int.Parse(s, CultureInfo.InvariantCulture)).ToArray());
