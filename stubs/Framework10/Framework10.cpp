@@ -347,8 +347,9 @@ static Pages paginate(const std::string& text, Layout& L) {
     double w = L.w, h = L.h;
     L.sizes.assign(1, { w, h });
     bool any = false;
+    auto new_page = [&] { pages.emplace_back(); L.sizes.push_back({ w, h }); };
     auto emit = [&](const std::string& line) {
-        if (int(pages.back().size()) >= std::max(1, int((h - L.top - L.bottom) / kLeading))) { pages.emplace_back(); L.sizes.push_back({ w, h }); }
+        if (int(pages.back().size()) >= std::max(1, int((h - L.top - L.bottom) / kLeading))) new_page();
         pages.back().push_back(line);
     };
     size_t pos = 0;
@@ -360,7 +361,7 @@ static Pages paginate(const std::string& text, Layout& L) {
         bool mark = sscanf(raw.c_str(), "\x1bpage %lf %lf", &pw, &ph) == 2 && pw > 0 && ph > 0;
         if (mark) {
             w = pw; h = ph;
-            if (pages.back().empty()) L.sizes.back() = { w, h }; else { pages.emplace_back(); L.sizes.push_back({ w, h }); }
+            if (pages.back().empty()) L.sizes.back() = { w, h }; else new_page();
             raw.clear();
         }
         const double maxw = (w - L.left - L.right) * 1000 / kFontSize;
@@ -378,7 +379,7 @@ static Pages paginate(const std::string& text, Layout& L) {
             start = line.find_first_not_of(' ', cut);
         } while (start != std::string::npos);
         if (nl < text.size() && text[nl] == '\r' && nl + 1 < text.size() && text[nl + 1] == '\n') ++nl;
-        if (nl < text.size() && text[nl] == '\f' && !pages.back().empty()) { pages.emplace_back(); L.sizes.push_back({ w, h }); }
+        if (nl < text.size() && text[nl] == '\f' && !pages.back().empty()) new_page();
         pos = nl + 1;
     }
     if (!any) return Pages();
