@@ -751,6 +751,13 @@ namespace Welvitor.OfficeAddin.Net.Connect
         {
             using (var _tracer = new StackTracer("OnClose"))
             {
+                // The closing explorer is still counted: while another explorer stays open, the
+                // add-in keeps running and follows the explorer active next.
+                if (((_Application)OutlookApplication).Explorers.Count > 1)
+                {
+                    _activeExplorer = null;
+                    return;
+                }
                 CloseApp();
             }
         }
