@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Welvitor.OfficeAddin.Net.Common.Enums;
 using Welvitor.OfficeAddin.Net.Common.PDFSettings;
 using UglyToad.PdfPig;
 using Welvitor.OfficeAddin.Net.Connect;
@@ -138,6 +139,7 @@ namespace Welvitor.Tests
                 using (new NativeOutput())
                     Assert.True(office.Host.Menu("Welvitor PDF/Create PDF and E-mail"));
                 Assert.True(File.Exists(Path.Combine(office.SentMail.Single(), Path.ChangeExtension(file, ".pdf"))));
+                Assert.Equal(PDFDataSource.ActiveDocument, Settings(office).PDFDataSource);
             }
         }
     }

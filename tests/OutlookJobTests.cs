@@ -173,11 +173,11 @@ namespace Welvitor.Tests
                 Assert.False(office.Host.Visible("Button_AttachFileAsPDF"));
                 Assert.True(office.Host.OpenItem(1));
                 Assert.True(office.Host.Visible("Button_AttachFileAsPDF"));
-                office.Answer(office.Write("contract.txt", "Terms and conditions"));
+                office.Answer(office.Write("contract.v2.txt", "Terms and conditions"));
 
                 Assert.True(office.Host.Click("Button_AttachFileAsPDF"));
                 var draft = (OfficeModel.Outlook.MailItem)office.Host.Outlook.ActiveInspector.CurrentItem;
-                Assert.Contains("contract.pdf", draft.Attachments.List.Select(a => a.FileName));
+                Assert.Contains("contract.v2.pdf", draft.Attachments.List.Select(a => a.FileName));
             }
         }
 

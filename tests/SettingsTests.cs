@@ -1,11 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using OfficeHost;
 using UglyToad.PdfPig;
 using UglyToad.PdfPig.Exceptions;
+using Welvitor.OfficeAddin.Net.Common.LogUtils;
 using Welvitor.OfficeAddin.Net.Connect;
 using Welvitor.OfficeAddin.Net.UI.Properties;
 using Welvitor.PdfCommon.Net.Enums.Creator;
@@ -165,6 +167,12 @@ namespace Welvitor.Tests
                 Assert.True(office.Host.Click("Button_CreatePDF"));
                 Assert.Contains(Strings.Msg_Error_Creation_NothingToPrint, office.Dialogs.Single());
                 Assert.False(File.Exists(Path.Combine(office.Dir, "empty.pdf")));
+
+                // the PDF that was not made is not handed to the mail client
+                using (new NativeOutput())
+                    Assert.True(office.Host.Click("Button_CreatePDFAndEmail"));
+                Assert.Equal(2, office.Dialogs.Count);
+                Assert.Contains(Strings.Msg_Error_Creation_NothingToPrint, office.Dialogs[1]);
             }
         }
 
@@ -181,11 +189,13 @@ namespace Welvitor.Tests
                 Assert.Null(office.Host.Call("OpenDocument", (object)new[] { xml }));
 
                 Assert.Equal(true, office.Host.Call("SetOption", "creationTaggedPDF", true));
-                Assert.Equal(true, office.Host.Call("SetOption", "UserPassword", "pw"));
+                Assert.Equal(true, office.Host.Call("SetOption", "UserPassword", "pw-7Qx"));
                 Assert.Equal(false, office.Host.Call("SetOption", "NoSuchOption", 1));
                 string dump = (string)office.Host.Call("DumpOptions");
                 Assert.Contains("CreationTaggedPDF=True", dump);
-                Assert.Contains("UserPassword=pw", dump);
+                Assert.Contains("UserPassword=pw-7Qx", dump);
+                var trace = (string)typeof(Tracer).GetField("logFilePath", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Tracer.Instance);
+                Assert.DoesNotContain("pw-7Qx", File.ReadAllText(trace));
 
                 Assert.Equal(true, office.Host.Call("CreatePdf"));
                 Assert.True(File.Exists(Path.Combine(office.Dir, "auto.pdf")));

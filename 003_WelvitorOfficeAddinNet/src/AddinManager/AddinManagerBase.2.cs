@@ -539,14 +539,17 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         protected List<string> CreatePDF(List<string> sourceFileNames, string targetFolder, bool disableOpenAfterCreation)
         {
             bool oldOpen = SettingsCreatePDF.OpenPDFFileAfterCreation;
-            SettingsCreatePDF.OpenPDFFileAfterCreation = false;
+            SettingsCreatePDF.OpenPDFFileAfterCreation = oldOpen && !disableOpenAfterCreation;
 
             var listOfFileConvertor = new ListOfFileConvertor(sourceFileNames, SettingsCreatePDF, this, targetFolder);
-            List<string> result = listOfFileConvertor.Convert();
-
-            SettingsCreatePDF.OpenPDFFileAfterCreation = oldOpen;
-
-            return result;
+            try
+            {
+                return listOfFileConvertor.Convert();
+            }
+            finally
+            {
+                SettingsCreatePDF.OpenPDFFileAfterCreation = oldOpen;
+            }
         }
 
         /// <summary>
@@ -559,14 +562,17 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         protected List<string> CreatePDF(List<object> sourceDocuments, string targetFolder, bool disableOpenAfterCreation)
         {
             bool oldOpen = SettingsCreatePDF.OpenPDFFileAfterCreation;
-            SettingsCreatePDF.OpenPDFFileAfterCreation = false;
+            SettingsCreatePDF.OpenPDFFileAfterCreation = oldOpen && !disableOpenAfterCreation;
 
             var listOfDocumentConvertor = new ListOfDocumentConvertor(sourceDocuments, SettingsCreatePDF, this, targetFolder);
-            List<string> result = listOfDocumentConvertor.Convert();
-
-            SettingsCreatePDF.OpenPDFFileAfterCreation = oldOpen;
-
-            return result;
+            try
+            {
+                return listOfDocumentConvertor.Convert();
+            }
+            finally
+            {
+                SettingsCreatePDF.OpenPDFFileAfterCreation = oldOpen;
+            }
         }
 
         /// <summary>

@@ -246,7 +246,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         /// <returns>false = Option does not exists.</returns>        
         public bool SetOption(string Option, object Value)
         {
-            using (var sTracer = new StackTracer("AddinManagerBase::PutOptionCreatePDF", Option, Value))
+            using (var sTracer = new StackTracer("AddinManagerBase::PutOptionCreatePDF", Option))
             {
                 try
                 {
@@ -418,7 +418,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         /// </summary>
         public bool PutOptionSecurePDF(int Option, object Value)
         {
-            using (StackTracer st = new StackTracer("AddinManagerBase::PutOptionSecurePDF", new object[] { Option, Value }))
+            using (StackTracer st = new StackTracer("AddinManagerBase::PutOptionSecurePDF", new object[] { Option }))
             {
                 try
                 {
@@ -1008,21 +1008,25 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
         /// <summary>
         /// Converts a list of files into targetFolder through ListOfFileConvertor and returns the
-        /// PDF paths it reports. Opening each PDF after creation is switched off during conversion
-        /// and restored once Convert returns, so a batch does not open every result.
+        /// PDF paths it reports. With disableOpenAfterCreation, opening each PDF after creation is
+        /// switched off during conversion and restored once Convert returns or throws, so a batch
+        /// does not open every result.
         /// </summary>
         protected List<string> CreatePDF(List<string> sourceFileNames, string targetFolder, bool disableOpenAfterCreation)
         {
             bool keepOpenAfterCreationProp = SettingsCreatePDF.OpenPDFFileAfterCreation;
-            SettingsCreatePDF.OpenPDFFileAfterCreation = false;
+            SettingsCreatePDF.OpenPDFFileAfterCreation = keepOpenAfterCreationProp && !disableOpenAfterCreation;
 
             ListOfFileConvertor convertor = new ListOfFileConvertor(sourceFileNames, SettingsCreatePDF, this, targetFolder);
 
-            List<string> retPdfFiles = convertor.Convert();
-
-            SettingsCreatePDF.OpenPDFFileAfterCreation = keepOpenAfterCreationProp;
-
-            return retPdfFiles;
+            try
+            {
+                return convertor.Convert();
+            }
+            finally
+            {
+                SettingsCreatePDF.OpenPDFFileAfterCreation = keepOpenAfterCreationProp;
+            }
         }
 
         /// <summary>
@@ -1032,15 +1036,18 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         protected List<string> CreatePDF(List<object> sourceDocuments, string targetFolder, bool disableOpenAfterCreation)
         {
             bool keepOpenAfterCreationProp = SettingsCreatePDF.OpenPDFFileAfterCreation;
-            SettingsCreatePDF.OpenPDFFileAfterCreation = false;
+            SettingsCreatePDF.OpenPDFFileAfterCreation = keepOpenAfterCreationProp && !disableOpenAfterCreation;
 
             ListOfDocumentConvertor convertor = new ListOfDocumentConvertor(sourceDocuments, SettingsCreatePDF, this, targetFolder);
 
-            List<string> retPdfFiles = convertor.Convert();
-
-            SettingsCreatePDF.OpenPDFFileAfterCreation = keepOpenAfterCreationProp;
-
-            return retPdfFiles;
+            try
+            {
+                return convertor.Convert();
+            }
+            finally
+            {
+                SettingsCreatePDF.OpenPDFFileAfterCreation = keepOpenAfterCreationProp;
+            }
         }
 
         /// <summary>

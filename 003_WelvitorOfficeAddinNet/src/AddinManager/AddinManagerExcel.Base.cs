@@ -345,10 +345,9 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         // Must be set before conversion, because ListOfDocumentConvertor reads
                         // this name for the title and the target file.
                         ActiveDocumentFileName = wordDocument.FullName;
+                        // The wrapper is not disposed: that would release the COM object
+                        // returned here.
                         document = wordDocument.UnderlyingObject;
-                        // Dispose is called on the wrapper after its UnderlyingObject has been
-                        // taken.
-                        wordDocument.Dispose();
                     }
                 }
                 catch (Exception e)

@@ -216,7 +216,6 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
                         ActiveDocumentFileName = activeDocument.FullName;
                         result = activeDocument.UnderlyingObject;
-                        activeDocument.Dispose();
                     }
                 }
                 catch (Exception ex)

@@ -469,8 +469,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 								if (null == newMailItem && ".ics" == Path.GetExtension(inFileName).ToLower())
 								{
 									string input = File.ReadAllText(inFileName);
-									input = input.ToUpper();
-									input = input.Replace("METHOD:PUBLISH", "X-MS-OLK-FORCEINSPECTOROPEN:TRUE\r\nMETHOD:PUBLISH");
+									input = System.Text.RegularExpressions.Regex.Replace(input, "METHOD:PUBLISH", "X-MS-OLK-FORCEINSPECTOROPEN:TRUE\r\n$0", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 									File.WriteAllText(inFileName, input);
 
 									newMailItem = nameSpace.OpenSharedItem(inFileName);

@@ -712,13 +712,12 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                             {
                                 //Opening this ICS file as addin crashes, opening file as outlook AppointmentItem
                                 string Text = File.ReadAllText(sFileName);
-                                // Uppercasing the whole text makes the match against
-                                // "METHOD:PUBLISH" case-insensitive; Replace inserts the extra
-                                // property line before every occurrence, and the rewritten text
-                                // overwrites the original file before it is opened again.
-                                Text = Text.ToUpper();
-                                Text = Text.Replace("METHOD:PUBLISH",
-                                    "X-MS-OLK-FORCEINSPECTOROPEN:TRUE\r\nMETHOD:PUBLISH");
+                                // "METHOD:PUBLISH" is matched in any case, and the rest of the text
+                                // is kept as it is; the extra property line goes before every
+                                // occurrence, and the rewritten text overwrites the original file
+                                // before it is opened again.
+                                Text = Regex.Replace(Text, "METHOD:PUBLISH",
+                                    "X-MS-OLK-FORCEINSPECTOROPEN:TRUE\r\n$0", RegexOptions.IgnoreCase);
 
                                 File.WriteAllText(sFileName, Text);
                                 oItem = mapiNamespace.OpenSharedItem(sFileName);

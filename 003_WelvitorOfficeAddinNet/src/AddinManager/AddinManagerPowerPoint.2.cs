@@ -258,7 +258,6 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
                         ActiveDocumentFileName = activePresentation.FullName;
                         activeDocument = ((COMObject) activePresentation).UnderlyingObject;
-                        activePresentation.Dispose();
                     }
                 }
                 catch (Exception exception)

@@ -122,12 +122,18 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         // The PDF is written into the temporary directory rather than the
                         // configured target folder. The returned files are what AttachToEmail
                         // receives.
-                        var tempFilesToAttach = CreatePDF(docList, tempFolderPath, true);
-                        AttachToEmail(tempFilesToAttach);
-
-                        // The recursive delete removes the folder together with the generated PDF
-                        // once it has been attached, so the temporary files do not pile up.
-                        Directory.Delete(tempFolderPath, true);
+                        try
+                        {
+                            var tempFilesToAttach = CreatePDF(docList, tempFolderPath, true);
+                            AttachToEmail(tempFilesToAttach);
+                        }
+                        finally
+                        {
+                            // The recursive delete removes the folder together with the generated
+                            // PDF, also when creating or attaching failed, so the temporary files
+                            // do not pile up.
+                            Directory.Delete(tempFolderPath, true);
+                        }
                     }
                 }
                 catch(Exception ex)
@@ -369,10 +375,9 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         // FullName is read after the save, so ActiveDocumentFileName holds the
                         // path just saved to, including a new Save As name.
                         ActiveDocumentFileName = objActiveDocument.FullName;
-                        // The underlying COM object is taken before the wrapper is disposed, so
-                        // callers get the raw presentation rather than the NetOffice wrapper.
+                        // Callers get the raw presentation rather than the NetOffice wrapper; the
+                        // wrapper is not disposed, as that would release the raw object.
                         activeDocument = objActiveDocument.UnderlyingObject;
-                        objActiveDocument.Dispose();
                     }
                 }
                 catch(Exception ex)

@@ -265,7 +265,6 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         FillCustomSizes(activeDocument);
                         ActiveDocumentFileName = activeDocument.FullName;
                         document = activeDocument.UnderlyingObject;
-                        activeDocument.Dispose();
                     }
                 }
                 catch (Exception e)

@@ -298,10 +298,9 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         FillCustomSizes(activeDocument);
 
                         // Records the file name in the shared manager state, then returns the raw
-                        // COM object and disposes the NetOffice wrapper.
+                        // COM object; the NetOffice wrapper is not disposed, as that would release it.
                         ActiveDocumentFileName = activeDocument.FullName;
                         sActiveDocumentFileName = activeDocument.UnderlyingObject;
-                        activeDocument.Dispose();
                     }
                 }
                 catch (Exception exception)

@@ -123,7 +123,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
 
     private void OnClickCreatePDFFromAttachments(CommandBarButton button, ref bool CancelDefault)
     {
-      this.connectBase.AddinManager.SettingsCreatePDF.PDFDataSource = PDFDataSource.Attachments;
+      this.connectBase.AddinManager.SettingsCreatePDF.PDFDataSource = PDFDataSource.ActiveDocument;
       this.connectBase.AddinManager.CreatePDFAndAttach();
     }
 

@@ -223,6 +223,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
             case ButtonCreatePdfId:
               {
                 AddinManager.SettingsCreatePDF.PDFDataSource = PDFDataSource.PowerPointSlides;
+                RibbonUi.InvalidateControl(ButtonCreatePdfId);
                 AddinManager.CreatePDF();
               }
               break;

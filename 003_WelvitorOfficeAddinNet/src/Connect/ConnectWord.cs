@@ -297,6 +297,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
 					{												
 						case ButtonCreatePdfId:						
 							AddinManager.SettingsCreatePDF.PDFDataSource = PDFDataSource.OpenedWordDocuments;
+							RibbonUi.InvalidateControl(ButtonCreatePdfId);
 							AddinManager.CreatePDF();							
 							break;
 

@@ -151,7 +151,7 @@ namespace Welvitor.OfficeAddin.Net.Convertor
             targetPDFFullName = null;
             string sourceFileName = GetSourceFileName(entity);
             string newFilename = Path.GetFileNameWithoutExtension(sourceFileName);
-            string fileName = newFilename;
+            string fileName = newFilename + ".pdf";
             // Generate title and subject
             settingsCreatePDF.DocumentTitle = GetDocumentTitle(entity);
             settingsCreatePDF.DocumentSubject = GetDocumentSubject(entity);
@@ -237,6 +237,8 @@ namespace Welvitor.OfficeAddin.Net.Convertor
                 targetPDFFullName = cfi.TargetFullName;
                 bResult = true;
             }
+            else
+                targetPDFFullName = null;
             return true;
         }
 

@@ -85,6 +85,7 @@ namespace Welvitor.OfficeAddin.Net.Convertor
                     {
                         return false;
                     }
+                    newFilename += ".pdf";
                 }
                 TargetFolder = targetFolder;
             }
@@ -134,8 +135,11 @@ namespace Welvitor.OfficeAddin.Net.Convertor
             string extension = Path.GetExtension(GetSourceFileName(entity));
             Cfi.TempFileExt = extension != null ? extension.ToLower() : string.Empty;
 
-            targetPDFFullName = Path.Combine(TargetFolder, newFilename);
-            bResult = addinManager.ConvertDocumentToPDF(entity, Cfi);
+            if (addinManager.ConvertDocumentToPDF(entity, Cfi))
+            {
+                targetPDFFullName = Path.Combine(TargetFolder, newFilename);
+                bResult = true;
+            }
 
             return true;
         }

@@ -123,9 +123,8 @@ namespace Welvitor.OfficeAddin.Net.Convertor
             // of that is finished.
             using (CreatorBatch batch = new CreatorBatch())
             {
-                // Passed by ref to every ConvertItem call. The base ConvertItem only ever sets it
-                // to true, so it records whether any item succeeded; an override may instead
-                // assign each item's own result.
+                // Passed by ref to every ConvertItem call. ConvertItem only ever sets it to true,
+                // so it records whether any item succeeded.
                 bool bResult = false;
 
                 for (int index = 0; index < this.convertedList.Count; index++)
@@ -197,9 +196,9 @@ namespace Welvitor.OfficeAddin.Net.Convertor
             string sourceFileName = GetSourceFileName(entity);
             // target filename without extension
             string targetFilenameWithoutExt = Path.GetFileNameWithoutExtension(sourceFileName);
-            // Starts as the bare source name with no extension. Only the dialog branch below
-            // replaces it.
-            string PDFfilenameWithExt = targetFilenameWithoutExt;
+            // Starts as the source name with ".pdf" instead of its extension. Only the dialog
+            // branch below replaces it.
+            string PDFfilenameWithExt = targetFilenameWithoutExt + ".pdf";
 
             settingsCreatePDF.DocumentTitle = GetDocumentTitle(entity);
             settingsCreatePDF.DocumentSubject = GetDocumentSubject(entity);
@@ -304,11 +303,16 @@ namespace Welvitor.OfficeAddin.Net.Convertor
             this.cfi.TempFileExt = (null != tmpExt) ? tmpExt.ToLower() : string.Empty;
 
             // On success the subclass's out value is replaced by cfi.TargetFullName. In grouped
-            // modes every item therefore reports the same combined file.
+            // modes every item therefore reports the same combined file. A failed item reports
+            // no name.
             if (ConvertListItemToPDF(entity, this.cfi, out targetPDFFullName))
             {
                 targetPDFFullName = this.cfi.TargetFullName;
                 bResult = true;
+            }
+            else
+            {
+                targetPDFFullName = null;
             }
 
             return true;
@@ -367,8 +371,8 @@ namespace Welvitor.OfficeAddin.Net.Convertor
         /// <summary>
         /// Differs from the base version in several ways. The file dialog is used for one item or
         /// CreateSinglePdfFile only, not for portfolio mode. The folder is stored only after
-        /// validation, and ".pdf" is appended only when the folder was given in advance. Only the
-        /// target folder's path length is checked, and bResult takes each item's own result.
+        /// validation, and ".pdf" is appended unless the file dialog gave the name. Only the
+        /// target folder's path length is checked.
         /// </summary>
         protected override bool ConvertItem(object entity, int index, ref bool bResult, out string targetPDFFullName)
         {
@@ -419,6 +423,9 @@ namespace Welvitor.OfficeAddin.Net.Convertor
                     {
                         return false;
                     }
+
+                    // assemble the file path with extension
+                    PDFfilenameWithExt += ".pdf";
                 }
 
                 // save the target folder
@@ -464,11 +471,13 @@ namespace Welvitor.OfficeAddin.Net.Convertor
             this.Cfi.TempFileExt = (null != tmpExt) ? tmpExt.ToLower() : string.Empty;
 
             // The reported path is folder plus item name, even in grouped modes; Convert removes
-            // duplicates.
-            targetPDFFullName = Path.Combine(this.TargetFolder, PDFfilenameWithExt);
-            // Overwritten for each item, so after the loop it reflects only the last attempted
-            // item.
-            bResult = this.addinManager.ConvertDocumentToPDF(entity, this.Cfi);
+            // duplicates. A failed item reports no name, and bResult records whether any item
+            // succeeded.
+            if (this.addinManager.ConvertDocumentToPDF(entity, this.Cfi))
+            {
+                targetPDFFullName = Path.Combine(this.TargetFolder, PDFfilenameWithExt);
+                bResult = true;
+            }
 
             return true;
         }

@@ -90,7 +90,7 @@ namespace Welvitor.OfficeAddin.Net.Common.PDFSettings
         /// <returns>false when there is no such setting or the value does not convert</returns>
         public bool SetOption(string name, object value)
         {
-            using (new StackTracer(GetType().Name + ".SetOption", name, value))
+            using (new StackTracer(GetType().Name + ".SetOption", name))
             {
                 try
                 {
