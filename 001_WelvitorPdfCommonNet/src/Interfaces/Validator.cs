@@ -13,7 +13,7 @@ namespace Welvitor.PdfCommon.Net.Interfaces
 			if (!Enum.IsDefined(typeof(T), enumValue))
 			{
 				Type enumType = typeof(T);
-				var exception = new ArgumentOutOfRangeException(
+				var exception = new ArgumentOutOfRangeException(nameof(enumValue),
 					string.Format(CultureInfo.InvariantCulture, "{0} is out of range of the enum {1}", enumValue, enumType));
 				SafeInformer.LogException(identification, exception);
 				throw exception;
@@ -25,7 +25,7 @@ namespace Welvitor.PdfCommon.Net.Interfaces
 		{
 			if (input < standard)
 			{
-				var exception = new ArgumentOutOfRangeException(
+				var exception = new ArgumentOutOfRangeException(nameof(input),
 					string.Format(CultureInfo.InvariantCulture, "{0} must be greater or equal to {1}", input, standard));
 				SafeInformer.LogException(identification, exception);
 				throw exception;

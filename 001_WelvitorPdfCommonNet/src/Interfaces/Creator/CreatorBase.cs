@@ -89,6 +89,7 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
 			if (EngineState.Success != state)
 			{
 				this._result = this.CheckError(state, "SetTargetPrinter");
+				this.EnableNativeLogging(oldLogFilePath);
 				return this._result;
 			}
 
@@ -99,6 +100,7 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
 			if (EngineState.Success != state)
 			{
 				this._result = this.CheckError(state, "CreateEngine");
+				this.EnableNativeLogging(oldLogFilePath);
 				return this._result;
 			}
 
@@ -106,6 +108,7 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
 			if (EngineState.Success != state)
 			{
 				this._result = this.CheckError(state, "AttachCallback");
+				this.EnableNativeLogging(oldLogFilePath);
 				return this._result;
 			}
 
@@ -125,7 +128,8 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
 				this._result = nativeCreationResult.NativeToManaged();
 
 				//raise success event
-				RaiseKissEventCreationSuccess();
+				if (CreationResult.Success == this._result)
+					RaiseKissEventCreationSuccess();
 			}
 
 			this.EnableNativeLogging(oldLogFilePath);
@@ -141,6 +145,7 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
 			if (EngineState.Success != state)
 			{
 				this._result = this.CheckError(state, "SetTargetPrinter");
+				this.EnableNativeLogging(oldLogFilePath);
 				return this._result;
 			}
 
@@ -149,6 +154,7 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
 			if (EngineState.Success != state)
 			{
 				this._result = this.CheckError(state, "CreateEngine");
+				this.EnableNativeLogging(oldLogFilePath);
 				return this._result;
 			}
 
@@ -156,6 +162,7 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
 			if (EngineState.Success != state)
 			{
 				this._result = this.CheckError(state, "AttachCallback");
+				this.EnableNativeLogging(oldLogFilePath);
 				return this._result;
 			}
 
@@ -175,7 +182,8 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
 				this._result = nativeCreationResult.NativeToManaged();
 
 				//raise success event
-				RaiseKissEventCreationSuccess();
+				if (CreationResult.Success == this._result)
+					RaiseKissEventCreationSuccess();
 			}
 
 			this.EnableNativeLogging(oldLogFilePath);
@@ -205,17 +213,18 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
 			try
 			{
 				// create registry key
-				RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\WELVITOR\\PRO");
-
-				if (key != null)
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\WELVITOR\\PRO"))
 				{
-					if (!string.IsNullOrEmpty(pathToLogFile))
+					if (key != null)
 					{
-						oldPathToLogFile = key.GetValue("PluginLog") as string;
-						key.SetValue("PluginLog", pathToLogFile, RegistryValueKind.String);
-					}
+						if (!string.IsNullOrEmpty(pathToLogFile))
+						{
+							oldPathToLogFile = key.GetValue("PluginLog") as string;
+							key.SetValue("PluginLog", pathToLogFile, RegistryValueKind.String);
+						}
 
-					key.Flush();
+						key.Flush();
+					}
 				}
 			}
 			catch (Exception exception)
