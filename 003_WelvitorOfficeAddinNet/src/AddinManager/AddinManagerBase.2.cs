@@ -404,6 +404,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             SettingsSecurePDF oldSettingsSecurePDF = SettingsSecurePDF.Clone();
 
             DialogResult dialogResult = createSecureDialog.ShowDialog();
+            createSecureDialog.Dispose();
             if (dialogResult == DialogResult.OK)
             {
                 SettingsSecurePDF.Save();
@@ -447,6 +448,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             advancedSettingsDialog.tabControl.Dock = DockStyle.Fill;
 
             DialogResult dialogResult = advancedSettingsDialog.ShowDialog();
+            advancedSettingsDialog.Dispose();
             if (dialogResult == DialogResult.OK)
             {
                 SettingsCreatePDF.Save();
@@ -594,6 +596,8 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 }
                 catch (Exception e)
                 {
+                    string message = string.Format("{0}{1}{1}{2}", Properties.Strings.Msg_Error_ErrorOccured, Environment.NewLine, e.Message);
+                    MessageBox.Show(message, Properties.Strings.AddinFriendlyName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     Tracer.Instance.TraceWL3("Exception: {0}", e.ToString());
                 }
             }

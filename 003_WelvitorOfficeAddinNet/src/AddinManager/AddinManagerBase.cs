@@ -898,6 +898,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             createSecureDialog.Text = CaptionDialog;
             var initSettings = SettingsSecurePDF.Clone();
             DialogResult res = createSecureDialog.ShowDialog();
+            createSecureDialog.Dispose();
             if (res == DialogResult.OK)
             {
                 SettingsSecurePDF.Save();
@@ -956,6 +957,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             advancedSettingsDialog.tabControl.Dock = DockStyle.Fill;
 
             DialogResult DR = advancedSettingsDialog.ShowDialog();
+            advancedSettingsDialog.Dispose();
 
             if (DR == DialogResult.OK)
             {
@@ -1052,8 +1054,8 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
         /// <summary>
         /// Attaches the file by value, so the mail carries its own copy, then saves the item and
-        /// displays it without blocking: Display(false) returns at once. Errors are only traced,
-        /// with no message to the user.
+        /// displays it without blocking: Display(false) returns at once. Errors are shown to the
+        /// user with the exception message and traced, as in the other overload.
         /// </summary>
         protected void AttachToEmail(string fileName,  MailItem mailItem)
         {
@@ -1067,6 +1069,8 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 }
                 catch (Exception ex)
                 {
+                    string msg = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
+                    MessageBox.Show(msg, Strings.AddinFriendlyName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
                 }
             }

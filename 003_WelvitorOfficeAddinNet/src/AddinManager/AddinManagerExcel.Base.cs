@@ -98,19 +98,25 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
                     // create pdf from active document
                     object activeDocument = GetActiveDocument();
-                    // Null when there is no workbook, the save was cancelled, or an error
-                    // occurred. In those cases nothing is attached and true is returned.
+                    // Null when there is no workbook or the save was cancelled. In those cases
+                    // nothing is attached and true is returned; an error goes to the catch.
                     if (null != activeDocument)
                     {
                         // A fresh temp directory is passed as the target folder for the PDFs that
                         // get attached.
                         string tempDirectory = FileUtilities.CreateTempDirectory();
                         List<object> documentList = new List<object> { activeDocument };
-                        List<string> targetFilenameList = CreatePDF(documentList, tempDirectory, true);
-                        AttachToEmail(targetFilenameList);
-                        // Deletes the temp directory recursively, including the PDFs, after
-                        // AttachToEmail returns.
-                        Directory.Delete(tempDirectory, true);
+                        try
+                        {
+                            List<string> targetFilenameList = CreatePDF(documentList, tempDirectory, true);
+                            AttachToEmail(targetFilenameList);
+                        }
+                        finally
+                        {
+                            // Deletes the temp directory recursively, including the PDFs, after
+                            // AttachToEmail returns or creating or attaching throws.
+                            Directory.Delete(tempDirectory, true);
+                        }
                     }
                 }
                 catch (Exception e)
@@ -258,7 +264,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                     // The start folder comes from the settings unless the folder type is SpecificFolder, in
                     // which case the Documents folder is used. Filter index 1 selects the Excel
                     // file filter.
-                    SaveFileDialog saveFileDialog = new SaveFileDialog
+                    using (SaveFileDialog saveFileDialog = new SaveFileDialog
                     {
                         InitialDirectory = SettingsCreatePDF.TargetFolderType != Welvitor.PdfCommon.Net.Enums.Creator.PDFTargetFolderType.SpecificFolder
                         ? FileUtilities.GetInitialDirectory(SettingsCreatePDF, "")
@@ -266,15 +272,17 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         FileName = activeDocument.Name,
                         Filter = "Excel file|*.xls;*.xlsx|All Files (*.*)|*.*",
                         FilterIndex = 1
-                    };
-                    if (saveFileDialog.ShowDialog() == DialogResult.OK)
+                    })
                     {
-                        activeDocument.SaveAs(saveFileDialog.FileName);
-                        return true;
-                    }
-                    else
-                    {
-                        return false;
+                        if (saveFileDialog.ShowDialog() == DialogResult.OK)
+                        {
+                            activeDocument.SaveAs(saveFileDialog.FileName);
+                            return true;
+                        }
+                        else
+                        {
+                            return false;
+                        }
                     }
                 }
                 else
@@ -353,6 +361,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 catch (Exception e)
                 {
                     Tracer.Instance.TraceWL3("Exception: {0}", e.ToString());
+                    throw;
                 }
 
                 return document;

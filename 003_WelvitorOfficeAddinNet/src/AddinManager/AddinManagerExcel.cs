@@ -81,10 +81,15 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
                         var documentList = new List<object> { currentDocument };
 
-                        List<string> list = CreatePDF(documentList, sourceFolder, true);
-                        AttachToEmail(list);
-
-                        Directory.Delete(sourceFolder, true);
+                        try
+                        {
+                            List<string> list = CreatePDF(documentList, sourceFolder, true);
+                            AttachToEmail(list);
+                        }
+                        finally
+                        {
+                            Directory.Delete(sourceFolder, true);
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -147,18 +152,19 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                     if (dlgResult == DialogResult.Cancel)
                         return false;
 
-                    SaveFileDialog saveFileDialog = new SaveFileDialog
+                    using (SaveFileDialog saveFileDialog = new SaveFileDialog
                     {
                         InitialDirectory = SettingsCreatePDF.TargetFolderType != PDFTargetFolderType.UserSelected ? Utils.FileUtilities.GetInitialDirectory(SettingsCreatePDF, "") : Environment.GetFolderPath(Environment.SpecialFolder.Personal),
                         FileName = activeDocument.Name,
                         Filter = "Excel file|*.xls;*.xlsx|All Files (*.*)|*.*",
                         FilterIndex = 1
-                    };
-
-                    if (saveFileDialog.ShowDialog() == DialogResult.OK)
+                    })
                     {
-                        activeDocument.SaveAs(saveFileDialog.FileName);
-                        return true;
+                        if (saveFileDialog.ShowDialog() == DialogResult.OK)
+                        {
+                            activeDocument.SaveAs(saveFileDialog.FileName);
+                            return true;
+                        }
                     }
                     return false;
                 }
@@ -221,6 +227,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 catch (Exception ex)
                 {
                     Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
+                    throw;
                 }
                 return result;
             }//using StackTracer

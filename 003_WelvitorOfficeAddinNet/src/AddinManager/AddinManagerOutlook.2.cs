@@ -130,10 +130,16 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 					{
 						// creates the folder in AppData/Local/Temp folder to delete after attached the generated pdf file. otherwise,it cannot execute `Directory.Delete`
 						string tempDirectory	= FileUtilities.CreateTempDirectory();
-						List<string> createdPDf = CreatePDF(selectedFiles, tempDirectory, true);
+						try
+						{
+							List<string> createdPDf = CreatePDF(selectedFiles, tempDirectory, true);
 
-						AttachToEmail(createdPDf);
-						Directory.Delete(tempDirectory, true);
+							AttachToEmail(createdPDf);
+						}
+						finally
+						{
+							Directory.Delete(tempDirectory, true);
+						}
 					}
 				}
 				catch (Exception e)
@@ -216,7 +222,8 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 			bool bResult = false;
 			try
 			{
-				SaveAttachmentToTempFile(attachment, cfi);
+				if (!SaveAttachmentToTempFile(attachment, cfi))
+					return false;
 
 				string extAtt = System.IO.Path.GetExtension(cfi.TempFullName.ToLower());
 
@@ -752,7 +759,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 			try
 			{
 				string HTMLBody = ObjectReflection.GetPropertyValue(attachment.Parent, "HTMLBody") as string;
-				return ((null!=HTMLBody) && HTMLBody.ToLower().Contains("cid:" + attachment.FileName));
+				return ((null!=HTMLBody) && HTMLBody.ToLower().Contains(("cid:" + attachment.FileName).ToLower()));
 			}
 			catch (Exception)
 			{

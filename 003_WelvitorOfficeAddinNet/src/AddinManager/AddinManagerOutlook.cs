@@ -191,14 +191,19 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
                     if (fileList.Count > 0)
                     {
-                        // The PDFs live in this directory only until they are attached; if
-                        // converting or attaching throws, the catch returns false and the
-                        // directory is not deleted.
+                        // The PDFs live in this directory only until they are attached; it is
+                        // deleted also when converting or attaching throws.
                         string currentDir = FileUtilities.CreateTempDirectory();
-                        List<string> pdfFileList = CreatePDF(fileList, currentDir, true);
+                        try
+                        {
+                            List<string> pdfFileList = CreatePDF(fileList, currentDir, true);
 
-                        AttachToEmail(pdfFileList);
-                        Directory.Delete(currentDir, true);
+                            AttachToEmail(pdfFileList);
+                        }
+                        finally
+                        {
+                            Directory.Delete(currentDir, true);
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -354,7 +359,9 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
             try
             {
-                SaveAttachmentToTempFile(attachment, cfi);
+                // A save that failed has shown its error; the attachment counts as not converted.
+                if (!SaveAttachmentToTempFile(attachment, cfi))
+                    return false;
                 // The name is lowercased before taking the extension, e.g. "Report.DOCX" gives
                 // ".docx", so the allow-list check is case-insensitive.
                 string ext = Path.GetExtension(cfi.TempFullName.ToLower());
@@ -372,10 +379,8 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                     if (cfi.MultipleEmailsTo == GroupingPDF.SeparatePDF ||
                         cfi.MultipleEmailsTo != GroupingPDF.SeparatePDF && cfi.IsLastInPackage)
                     {
-                        // An existing file at the target path is removed first, so the moved PDF
-                        // replaces it.
-                        if (File.Exists(cfi.TargetFullName))
-                            File.Delete(cfi.TargetFullName);
+                        // The move replaces an existing file at the target path only when a new
+                        // PDF was made, so a failed conversion leaves that file in place.
                         cfi.MoveTempPDFToTargetPDF();
                         Directory.Delete(cfi.TempFolder, true);
                     }

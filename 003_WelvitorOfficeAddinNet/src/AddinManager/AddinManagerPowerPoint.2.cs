@@ -97,12 +97,17 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
                         var activeDocuments = new List<object>() { activeDocument };
 
-                        var convertedFilePaths = CreatePDF(activeDocuments, tempDirectory, true);
+                        try
+                        {
+                            var convertedFilePaths = CreatePDF(activeDocuments, tempDirectory, true);
 
-                        AttachToEmail(convertedFilePaths);
-
-                        // cleans the temporary directory
-                        Directory.Delete(tempDirectory, true);
+                            AttachToEmail(convertedFilePaths);
+                        }
+                        finally
+                        {
+                            // cleans the temporary directory
+                            Directory.Delete(tempDirectory, true);
+                        }
                     }
                 }
                 catch (Exception exception)

@@ -287,7 +287,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                     // The dialog starts in the folder FileUtilities derives from the settings,
                     // unless the target is SpecificFolder; then it starts in the user's Documents
                     // folder. The presentation's current name is proposed.
-                    var saveFileDialog = new SaveFileDialog
+                    using (var saveFileDialog = new SaveFileDialog
                                              {
                                                  InitialDirectory = SettingsCreatePDF.TargetFolderType != PDFTargetFolderType.SpecificFolder
                                                  ? FileUtilities.GetInitialDirectory(SettingsCreatePDF, "")
@@ -295,12 +295,14 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                                                  FileName = activeDocument.Name,
                                                  Filter = "PowerPoint file|*.ppt;*.pptx|All Files (*.*)|*.*",
                                                  FilterIndex = 1,
-                                             };
-                    if(saveFileDialog.ShowDialog() == DialogResult.OK)
+                                             })
                     {
-                        //Save as
-                        activeDocument.SaveAs(saveFileDialog.FileName);                    
-                        return true;
+                        if(saveFileDialog.ShowDialog() == DialogResult.OK)
+                        {
+                            //Save as
+                            activeDocument.SaveAs(saveFileDialog.FileName);                    
+                            return true;
+                        }
                     }
 
                     return false;

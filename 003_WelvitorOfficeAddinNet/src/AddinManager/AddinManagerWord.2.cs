@@ -83,9 +83,15 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         string st = Welvitor.OfficeAddin.Net.Utils.FileUtilities.CreateTempDirectory();
                         List<object> docList = new List<object>();
                         docList.Add(activeDocumentFile);
-                        var createdPdfNames = CreatePDF(docList, st,true);
-                        AttachToEmail(createdPdfNames);
-                        System.IO.Directory.Delete(st, true);
+                        try
+                        {
+                            var createdPdfNames = CreatePDF(docList, st,true);
+                            AttachToEmail(createdPdfNames);
+                        }
+                        finally
+                        {
+                            System.IO.Directory.Delete(st, true);
+                        }
                     }
                 }
                 catch (Exception e)

@@ -103,12 +103,17 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         string TempDir = FileUtilities.CreateTempDirectory();
 
                         List<object> sourceList = new List<object> { sourceObject };
-                        List<string> arrPDFs = CreatePDF(sourceList, TempDir, true);
-                        AttachToEmail(arrPDFs);
-
-                        // The temporary folder and the PDFs in it are deleted recursively once
-                        // they have been attached.
-                        System.IO.Directory.Delete(TempDir, true);
+                        try
+                        {
+                            List<string> arrPDFs = CreatePDF(sourceList, TempDir, true);
+                            AttachToEmail(arrPDFs);
+                        }
+                        finally
+                        {
+                            // The temporary folder and the PDFs in it are deleted recursively once
+                            // they have been attached, or when creating or attaching throws.
+                            System.IO.Directory.Delete(TempDir, true);
+                        }
                     }
                 }
                 catch (Exception exception)
@@ -229,19 +234,21 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                     if (result == DialogResult.Cancel)
                         return false;
 
-                    SaveFileDialog saveFileDialog = new SaveFileDialog
+                    using (SaveFileDialog saveFileDialog = new SaveFileDialog
                     {
                         InitialDirectory = (SettingsCreatePDF.TargetFolderType != PDFTargetFolderType.SpecificFolder) ? FileUtilities.GetInitialDirectory(SettingsCreatePDF, "") : Environment.GetFolderPath(Environment.SpecialFolder.Personal),
                         FileName = activeDocument.Name,
                         Filter = "Word file|*.doc;*.docx|All Files (*.*)|*.*",
                         FilterIndex = 1
-                    };
-                    if (saveFileDialog.ShowDialog() == DialogResult.OK)
+                    })
                     {
-                        // After SaveAs, FullName refers to the newly saved file, which callers
-                        // then read.
-                        activeDocument.SaveAs(saveFileDialog.FileName);
-                        return true;
+                        if (saveFileDialog.ShowDialog() == DialogResult.OK)
+                        {
+                            // After SaveAs, FullName refers to the newly saved file, which callers
+                            // then read.
+                            activeDocument.SaveAs(saveFileDialog.FileName);
+                            return true;
+                        }
                     }
                     return false;
                 }

@@ -59,7 +59,7 @@ namespace Welvitor.OfficeAddin.Net.Utils
             {
                 // The arguments are logged joined by commas with null spelled out, e.g. {5, null}
                 // gives "5,null".
-                string sParameterList = String.Join( ",", Array.ConvertAll( ParametersArray, x => x != null ? x.ToString() : "null" ) );
+                string sParameterList = String.Join( ",", Array.ConvertAll( ParametersArray ?? new object[0], x => x != null ? x.ToString() : "null" ) );
                 
                 Tracer.Instance.TraceWL3( "Exception: ObjectReflection.InvokeMethod({0}, {1}, {2}", Object.ToString(), MethodName, sParameterList + "): " + exception.Message );
                 returnObject = null;
