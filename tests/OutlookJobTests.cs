@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using UglyToad.PdfPig;
+using Welvitor.OfficeAddin.Net.UI.Properties;
 using Xunit;
 
 namespace Welvitor.Tests
@@ -178,6 +179,13 @@ namespace Welvitor.Tests
                 Assert.True(office.Host.Click("Button_AttachFileAsPDF"));
                 var draft = (OfficeModel.Outlook.MailItem)office.Host.Outlook.ActiveInspector.CurrentItem;
                 Assert.Contains("contract.v2.pdf", draft.Attachments.List.Select(a => a.FileName));
+
+                // a file with nothing to print gives its message and no attachment
+                office.Answer(office.Write("blank.txt", ""));
+                Assert.True(office.Host.Click("Button_AttachFileAsPDF"));
+                Assert.Equal(3, office.Dialogs.Count);
+                Assert.Contains(Strings.Msg_Error_Creation_NothingToPrint, office.Dialogs[2]);
+                Assert.DoesNotContain("blank.pdf", draft.Attachments.List.Select(a => a.FileName));
             }
         }
 
