@@ -12,9 +12,8 @@ namespace Welvitor.PdfCommon.Net.Interfaces
 		{
 			if (!Enum.IsDefined(typeof(T), enumValue))
 			{
-				Type enumType = typeof(T);
 				var exception = new ArgumentOutOfRangeException(nameof(enumValue),
-					string.Format(CultureInfo.InvariantCulture, "{0} is out of range of the enum {1}", enumValue, enumType));
+					string.Format(CultureInfo.InvariantCulture, "{0} is out of range of the enum {1}", enumValue, typeof(T)));
 				SafeInformer.LogException(identification, exception);
 				throw exception;
 			}

@@ -30,7 +30,7 @@ namespace Welvitor.PdfCommon.Net.Api.Creator
             SafeInformer.LogVerboseMessage(new CreatorIdentification(), " PDFCreatorSetProgressCallback( {0} ) == {1}", handle, state);
 
             state = CreatorAccessors.Close(new CreatorIdentification(), handle);
-            SafeInformer.LogVerboseMessage(new CreatorIdentification(), " PdfConverterClose( {0} ) == {1}", handle, state);
+            SafeInformer.LogVerboseMessage(new CreatorIdentification(), " PDFCreatorClosePrintProvider( {0} ) == {1}", handle, state);
 
             return (EngineState.Success == state);
         }

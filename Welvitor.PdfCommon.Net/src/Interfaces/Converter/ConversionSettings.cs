@@ -162,7 +162,7 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Converter
 
         public void ProvideOptionToEngine(NativeConstant<string> name, object value)
         {
-            EngineState setOptionResult = SetOption(name, value);
+            SetOption(name, value);
         }
 
         public virtual void ProvideOptionsToEngine()

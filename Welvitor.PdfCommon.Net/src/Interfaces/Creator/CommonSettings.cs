@@ -573,7 +573,7 @@ namespace Welvitor.PdfCommon.Net.Interfaces.Creator
         /// <param name="value">A value for the above option.</param>
         public void ProvideOptionToEngine(NativeConstant<string> name, Object value)
         {
-            var resultState = this.SetOption(name, value);
+            this.SetOption(name, value);
         }
 
         /// <summary>
