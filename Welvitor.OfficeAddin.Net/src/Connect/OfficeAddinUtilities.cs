@@ -1,72 +1,75 @@
-/*
- * Exposes the add-in to COM callers as IOfficeAddinUtilities, with no class interface of its own.
- * Each method passes its work to the AddinManager of the ConnectBase given at construction, and
- * several wrap the call in a StackTracer scope.
- */
+using System;
 using System.Runtime.InteropServices;
-
+using Welvitor.OfficeAddin.Net.Common;
 using Welvitor.OfficeAddin.Net.Common.LogUtils;
 
 namespace Welvitor.OfficeAddin.Net.Connect
 {
-    [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
     public class OfficeAddinUtilities : StandardOleMarshalObject, IOfficeAddinUtilities
     {
         private ConnectBase m_Connect;
-
         public OfficeAddinUtilities(ConnectBase Connect)
         {
-            // The tracer is disposed at the end of the using block, so its scope covers exactly
-            // the wrapped call.
             using (new StackTracer("OfficeAddinUtilities.ctor", Connect))
             {
-                this.m_Connect = Connect;
+                m_Connect = Connect;
             }
         }
-
-        #region IOfficeAddinUtilities Members
 
         public long GeneratePreProcessInfo(string xmlFileName, string optionFileName)
         {
+            long hr;
             using (new StackTracer("OfficeAddinUtilities.GeneratePreProcessInfo", xmlFileName, optionFileName))
             {
-                return m_Connect.AddinManager.GeneratePreProcessInfo(xmlFileName, optionFileName);
+                hr = m_Connect.AddinManager.GeneratePreProcessInfo(xmlFileName, optionFileName);
             }
+            return hr;
         }
-        public object OpenDocument(string sFileName)
+        public long GeneratePreProcessInfoSharp(string xmlFileName, bool convertLinks, bool convertHeadings)
         {
-            using (new StackTracer("OfficeAddinUtilities.OpenDocument", sFileName))
+
+            long hr;
+            using (new StackTracer("OfficeAddinUtilities.GeneratePreProcessInfoSharp", xmlFileName, convertLinks, convertHeadings))
             {
-                return m_Connect.AddinManager.OpenDocument(sFileName);
+                hr = m_Connect.AddinManager.GeneratePreProcessInfoSharp(xmlFileName, convertLinks, convertHeadings);
             }
+            return hr;
         }
+
+        public object OpenDocument(string[] fileNameArray)
+        {
+            object documentOut;
+            using (new StackTracer("OfficeAddinUtilities.OpenDocument", (String.Join(";", fileNameArray))))
+            {
+                documentOut = m_Connect.AddinManager.OpenDocument(fileNameArray);
+            }
+            return documentOut;
+        }
+
         public bool CreatePdf()
         {
+            bool resultCreatePDF;
             using (new StackTracer("OfficeAddinUtilities.CreatePdf"))
             {
-                // The flag is set before conversion so the manager can tell the request came
-                // through this interface; this method never resets it.
                 m_Connect.AddinManager.IsExternalCall = true;
-                return m_Connect.AddinManager.CreatePDF();
+                resultCreatePDF = m_Connect.AddinManager.CreatePDF();
             }
+            return resultCreatePDF;
         }
-        public bool SetOption(int option, object value)
+
+
+
+        public bool SetOption(string option, object value)
         {
-            // Short-circuit OR offers the option to the create-PDF setter, then the security
-            // setter, then the application-specific one; the first to accept it stops the chain,
-            // and false means none took it.
-            return m_Connect.AddinManager.PutOptionCreatePDF(option, value) || m_Connect.AddinManager.PutOptionSecurePDF(option, value) || m_Connect.AddinManager.PutOptionSpecific(option, value);
+            return m_Connect.AddinManager.SetOption(option, value);
         }
-        public object GetOption(int option)
-        {
-            return null;
-        }
+
         public object DumpOptions()
         {
-            string dump = m_Connect.AddinManager.DumpOptions();
-            return dump;
+            string dumpString = m_Connect.AddinManager.DumpOptions();
+            return dumpString;
         }
-        #endregion
     }
 }
