@@ -26,7 +26,6 @@ using Welvitor.PdfCommon.Net.Enums.Creator;
 using Welvitor.PdfCommon.Net.Enums.Creator.Preprocessing;
 using Welvitor.PdfCommon.Net.Interfaces.Creator;
 using Welvitor.PdfCreator.PowerPoint;
-using Welvitor.PdfCreator.PowerPoint.Utils;
 using NetOffice.PowerPointApi;
 
 namespace Welvitor.OfficeAddin.Net.AddinManager

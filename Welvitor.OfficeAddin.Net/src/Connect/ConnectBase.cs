@@ -10,7 +10,6 @@ using Microsoft.Win32;
 
 using Welvitor.OfficeAddin.Net.Common;
 using Welvitor.OfficeAddin.Net.Common.Enums;
-using Welvitor.OfficeAddin.Net.Common.HelperArgs.UI;
 using Welvitor.OfficeAddin.Net.Common.LogUtils;
 using Welvitor.OfficeAddin.Net.Common.PDFSettings;
 using Welvitor.OfficeAddin.Net.Common.Utils;

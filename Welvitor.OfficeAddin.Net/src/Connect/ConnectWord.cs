@@ -14,32 +14,17 @@ using NetOffice.WordApi.Enums;
 using NetOffice.WordApi.Events;
 using NetOffice.WordApi.Tools;
 
-using Welvitor.OfficeAddin.Net.Common.Exceptions;
-using Welvitor.OfficeAddin.Net.Common.Helpers;
-using Welvitor.OfficeAddin.Net.Common.WelvitorCloudServiceClient;
 using Welvitor.OfficeAddin.Net.Common.PDFSettings;
 using Welvitor.OfficeAddin.Net.Common.Utils;
 using Welvitor.OfficeAddin.Net.AddinManager;
-using Welvitor.OfficeAddin.Net.Engine;
 using Welvitor.OfficeAddin.Net.ClassicUI;
-using Welvitor.OfficeAddin.Net.UI.Services;
 using Welvitor.OfficeAddin.Net.UI;
-using Welvitor.OfficeAddin.Net.UI.EventArgsTypes;
-using Welvitor.OfficeAddin.Net.UI.ChildForms;
 using Welvitor.OfficeAddin.Net.UI.Properties;
-using Welvitor.OfficeAddin.Net.UI.Security;
-using Welvitor.OfficeAddin.Net.UI.Security.AuthCodeHandler;
-using Welvitor.OfficeAddin.Net.UI.Security.Creds;
-using Welvitor.OfficeAddin.Net.UI.Security.Events;
-using Welvitor.OfficeAddin.Net.UI.Utils;
 using Welvitor.OfficeAddin.Net.Utils;
 using Welvitor.OfficeAddin.Net.Wrappers;
 using Welvitor.OfficeAddin.Net.Common;
 using Welvitor.OfficeAddin.Net.Common.Enums;
-using Welvitor.OfficeAddin.Net.Common.Ext;
 using Welvitor.OfficeAddin.Net.Common.LogUtils;
-using Welvitor.OfficeAddin.Net.Common.LanviTiaLibraryInteropServices;
-using Welvitor.OfficeAddin.Net.Common.WelvitorServicesInteropServices;
 using Welvitor.OfficeAddin.Net.Connect;
 
 namespace Welvitor.OfficeAddin.Net.Connect
