@@ -134,21 +134,21 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         {
             // The Excel option group is built from the shared settings object and added to the
             // pane.
-            SettingsGroupExcel groupBoxIndify = new SettingsGroupExcel(SettingsCreatePDF as SettingsExcel);
-            settingsPane.AddControl(groupBoxIndify);
+            SettingsGroupExcel settingsGroup = new SettingsGroupExcel(SettingsCreatePDF as SettingsExcel);
+            settingsPane.AddControl(settingsGroup);
         }
 
         protected override void ApplySpecificSettings(Welvitor.PdfCommon.Net.Interfaces.Creator.OfficeCreatorBase pdfCreator)
         {
-            SettingsExcel psWord = SettingsCreatePDF as SettingsExcel;
+            SettingsExcel settings = SettingsCreatePDF as SettingsExcel;
             
             // Maps each bool setting to NativeVariantBoolean.True or False.
-            pdfCreator.DetectLinks = (psWord.ConvertLinks)? Welvitor.PdfCommon.Net.Enums.NativeVariantBoolean.True:Welvitor.PdfCommon.Net.Enums.NativeVariantBoolean.False;
-            pdfCreator.CreateBookmarks = (psWord.ConvertSheetsToBookmarks)? Welvitor.PdfCommon.Net.Enums.NativeVariantBoolean.True:Welvitor.PdfCommon.Net.Enums.NativeVariantBoolean.False;
+            pdfCreator.DetectLinks = (settings.ConvertLinks)? Welvitor.PdfCommon.Net.Enums.NativeVariantBoolean.True:Welvitor.PdfCommon.Net.Enums.NativeVariantBoolean.False;
+            pdfCreator.CreateBookmarks = (settings.ConvertSheetsToBookmarks)? Welvitor.PdfCommon.Net.Enums.NativeVariantBoolean.True:Welvitor.PdfCommon.Net.Enums.NativeVariantBoolean.False;
 
             LanviTiaExcelCreator pdfExcelCreator = pdfCreator as LanviTiaExcelCreator;
             // PrintingView exists only on the Excel creator, so the generic creator is cast first.
-            pdfExcelCreator.PrintingView = psWord.PrintingView;
+            pdfExcelCreator.PrintingView = settings.PrintingView;
         }
 
         public override bool ActiveDocumentExists()
@@ -311,16 +311,16 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 string activeDocumentFile = null;
                 try
                 {
-                    NetOffice.ExcelApi.Workbook wordDocument = ((NetOffice.ExcelApi._Application)((ConnectExcel)this.ConnectBase).ExcelApplication).ActiveWorkbook;
-                    if ((null != (NetOffice.COMObject)wordDocument))
+                    NetOffice.ExcelApi.Workbook workbook = ((NetOffice.ExcelApi._Application)((ConnectExcel)this.ConnectBase).ExcelApplication).ActiveWorkbook;
+                    if ((null != (NetOffice.COMObject)workbook))
                     {
-                        if (!this.SaveActiveDocumentFile(wordDocument))
+                        if (!this.SaveActiveDocumentFile(workbook))
                         {
                             return null;
                         }
 
-                        activeDocumentFile = wordDocument.FullName;
-                        wordDocument.Dispose();
+                        activeDocumentFile = workbook.FullName;
+                        workbook.Dispose();
                     }
                 }
                 catch (Exception e)
@@ -342,20 +342,20 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 object document = null;
                 try
                 {
-                    NetOffice.ExcelApi.Workbook wordDocument = ((NetOffice.ExcelApi._Application)((ConnectExcel)this.ConnectBase).ExcelApplication).ActiveWorkbook;
-                    if (null != (NetOffice.COMObject)wordDocument)
+                    NetOffice.ExcelApi.Workbook workbook = ((NetOffice.ExcelApi._Application)((ConnectExcel)this.ConnectBase).ExcelApplication).ActiveWorkbook;
+                    if (null != (NetOffice.COMObject)workbook)
                     {
-                        if (!this.SaveActiveDocumentFile(wordDocument))
+                        if (!this.SaveActiveDocumentFile(workbook))
                         {
                             return null;
                         }
 
                         // Must be set before conversion, because ListOfDocumentConvertor reads
                         // this name for the title and the target file.
-                        ActiveDocumentFileName = wordDocument.FullName;
+                        ActiveDocumentFileName = workbook.FullName;
                         // The wrapper is not disposed: that would release the COM object
                         // returned here.
-                        document = wordDocument.UnderlyingObject;
+                        document = workbook.UnderlyingObject;
                     }
                 }
                 catch (Exception e)
