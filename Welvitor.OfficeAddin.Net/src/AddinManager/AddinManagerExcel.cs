@@ -155,10 +155,10 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         {
             try
             {
-                NetOffice.ExcelApi.Workbook workbook = ((NetOffice.ExcelApi._Application)((ConnectExcel)this.ConnectBase).ExcelApplication).ActiveWorkbook;
+                NetOffice.ExcelApi.Workbook workbook = ((ConnectExcel)this.ConnectBase).ExcelApplication.ActiveWorkbook;
                 // Any exception, for example when Excel cannot be reached, counts as no active
                 // workbook.
-                return (null != (NetOffice.COMObject)workbook);
+                return (null != workbook);
             }
             catch (Exception)
             {
@@ -181,7 +181,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                     using (LanviTiaExcelCreator pdfCreator = new LanviTiaExcelCreator(null))
                     {
                         // init pdf creator (active document)
-                        pdfCreator.CreateEngine(((NetOffice.ExcelApi._Application)((ConnectExcel)this.ConnectBase).ExcelApplication).ActiveWorkbook.UnderlyingObject);
+                        pdfCreator.CreateEngine(((ConnectExcel)this.ConnectBase).ExcelApplication.ActiveWorkbook.UnderlyingObject);
 
                         // load options
                         pdfCreator.PDFCreatorLoadOptionFile(optionFileName);
@@ -220,13 +220,13 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                     switch ((Options)Option)
                     {
                         case Options.PropertyConvertSheetsToBookmarks:
-                            ((SettingsCreatePDF as SettingsExcel)).ConvertSheetsToBookmarks = (bool)Value;
+                            (SettingsCreatePDF as SettingsExcel).ConvertSheetsToBookmarks = (bool)Value;
                             break;
 
                         // Enum.ToObject accepts an integral Value, so a boxed int selects the
                         // matching SheetsLayout member.
                         case Options.PropertyPrintingView:
-                            ((SettingsCreatePDF as SettingsExcel)).PrintingView = (Welvitor.PdfCommon.Net.Enums.Creator.Preprocessing.SheetsLayout)Enum.ToObject(typeof(Welvitor.PdfCommon.Net.Enums.Creator.Preprocessing.SheetsLayout), Value);
+                            (SettingsCreatePDF as SettingsExcel).PrintingView = (Welvitor.PdfCommon.Net.Enums.Creator.Preprocessing.SheetsLayout)Enum.ToObject(typeof(Welvitor.PdfCommon.Net.Enums.Creator.Preprocessing.SheetsLayout), Value);
                             break;
 
                         default:
@@ -311,8 +311,8 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 string activeDocumentFile = null;
                 try
                 {
-                    NetOffice.ExcelApi.Workbook workbook = ((NetOffice.ExcelApi._Application)((ConnectExcel)this.ConnectBase).ExcelApplication).ActiveWorkbook;
-                    if ((null != (NetOffice.COMObject)workbook))
+                    NetOffice.ExcelApi.Workbook workbook = ((ConnectExcel)this.ConnectBase).ExcelApplication.ActiveWorkbook;
+                    if (null != workbook)
                     {
                         if (!this.SaveActiveDocumentFile(workbook))
                         {
@@ -342,8 +342,8 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 object document = null;
                 try
                 {
-                    NetOffice.ExcelApi.Workbook workbook = ((NetOffice.ExcelApi._Application)((ConnectExcel)this.ConnectBase).ExcelApplication).ActiveWorkbook;
-                    if (null != (NetOffice.COMObject)workbook)
+                    NetOffice.ExcelApi.Workbook workbook = ((ConnectExcel)this.ConnectBase).ExcelApplication.ActiveWorkbook;
+                    if (null != workbook)
                     {
                         if (!this.SaveActiveDocumentFile(workbook))
                         {
