@@ -291,7 +291,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         {
             using (StackTracer stackTracer = new StackTracer("GetActiveDocument"))
             {
-                object sActiveDocumentFileName = null;
+                object documentObject = null;
                 try
                 {
                     Document activeDocument = ((ConnectWord)ConnectBase).WordApplication.ActiveDocument;
@@ -307,7 +307,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                         // Records the file name in the shared manager state, then returns the raw
                         // COM object; the NetOffice wrapper is not disposed, as that would release it.
                         ActiveDocumentFileName = activeDocument.FullName;
-                        sActiveDocumentFileName = activeDocument.UnderlyingObject;
+                        documentObject = activeDocument.UnderlyingObject;
                     }
                 }
                 catch (Exception exception)
@@ -317,7 +317,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                     Tracer.Instance.TraceWL3("Exception: {0}", exception.ToString());
                 }
 
-                return sActiveDocumentFileName;
+                return documentObject;
             }
         }
 
@@ -397,8 +397,8 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                     // Carries the source line spacing over, then sets the spacing before and after
                     // each paragraph in line units.
                     wordApp.Selection.ParagraphFormat.LineSpacing = selection.ParagraphFormat.LineSpacing;
-                    wordApp.Selection.ParagraphFormat.LineUnitBefore = (float)0.01f;
-                    wordApp.Selection.ParagraphFormat.LineUnitAfter = (float)0.01f;
+                    wordApp.Selection.ParagraphFormat.LineUnitBefore = 0.01f;
+                    wordApp.Selection.ParagraphFormat.LineUnitAfter = 0.01f;
 
                     wordNewDoc.SaveAs(cfi.TempFullName, NetOffice.WordApi.Enums.WdSaveFormat.wdFormatDocumentDefault);
                 }
@@ -427,8 +427,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             SettingsCreatePDF.CustomPageForms.Clear();
 
             NetOffice.WordApi.Application App = ((ConnectWord)ConnectBase).WordApplication;
-            Document currentDocument = sourceDocument;
-            Sections sections = currentDocument.Sections;
+            Sections sections = sourceDocument.Sections;
             for (int index = sections.Count; index > 0; index--) // start from last Section
             {
                 Section section = sections[index];
