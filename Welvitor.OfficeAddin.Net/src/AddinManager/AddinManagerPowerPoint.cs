@@ -204,9 +204,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         /// </summary>
         public override long GeneratePreProcessInfo(string xmlFileName, string optionFileName)
         {
-            long iRet = ConnectBase.E_FAIL;
-
-            return iRet;
+            return ConnectBase.E_FAIL;
         }
 
         /// <summary>
