@@ -925,9 +925,9 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             advancedSettingsDialog.Text = CaptionDialog;
             // The pane is told whether this manager is the Outlook one, then host-specific options
             // are loaded into it.
-            SettingsPane settingsBookmarks = (SettingsPane)AddPaneToTabPage(advancedSettingsDialog, "tabPageSettings", new SettingsPane(SettingsCreatePDF, this is AddinManagerOutlook));
+            SettingsPane settingsPane = (SettingsPane)AddPaneToTabPage(advancedSettingsDialog, "tabPageSettings", new SettingsPane(SettingsCreatePDF, this is AddinManagerOutlook));
             
-            LoadSpecificSettings(settingsBookmarks);
+            LoadSpecificSettings(settingsPane);
 
             System.Windows.Forms.UserControl optimization = AddPaneToTabPage(advancedSettingsDialog, "tabPageOptimization", new OptimizationPane(SettingsCreatePDF));
             System.Windows.Forms.UserControl view = AddPaneToTabPage(advancedSettingsDialog, "tabPageView", new ViewPane(SettingsCreatePDF));
@@ -938,11 +938,11 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             // Sizes the tab control to the widest and the tallest of the three panes plus that
             // padding; e.g. widths 420, 380, 450, heights 300, 360, 310 and padding 8 by 30 give
             // 458 by 390.
-            Size newTabSize = new Size(((settingsBookmarks.Size.Width > optimization.Size.Width) ?
-                                       ((settingsBookmarks.Size.Width > view.Size.Width) ? settingsBookmarks.Size.Width : view.Size.Width) :
+            Size newTabSize = new Size(((settingsPane.Size.Width > optimization.Size.Width) ?
+                                       ((settingsPane.Size.Width > view.Size.Width) ? settingsPane.Size.Width : view.Size.Width) :
                                        ((optimization.Size.Width > view.Size.Width) ? optimization.Size.Width : view.Size.Width)) + padding.Width,
-                                       ((settingsBookmarks.Size.Height > optimization.Size.Height) ?
-                                       ((settingsBookmarks.Size.Height > view.Size.Height) ? settingsBookmarks.Size.Height : view.Size.Height) :
+                                       ((settingsPane.Size.Height > optimization.Size.Height) ?
+                                       ((settingsPane.Size.Height > view.Size.Height) ? settingsPane.Size.Height : view.Size.Height) :
                                        ((optimization.Size.Height > view.Size.Height) ? optimization.Size.Height : view.Size.Height)) + padding.Height
                                      );
 
@@ -951,7 +951,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             advancedSettingsDialog.tabControl.Dock = DockStyle.None;
             advancedSettingsDialog.tabControl.Size = newTabSize;
 
-            settingsBookmarks.Dock = DockStyle.Fill;
+            settingsPane.Dock = DockStyle.Fill;
             optimization.Dock = DockStyle.Fill;
             view.Dock = DockStyle.Fill;
             advancedSettingsDialog.tabControl.Dock = DockStyle.Fill;
