@@ -193,16 +193,16 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                     {
                         // The PDFs live in this directory only until they are attached; it is
                         // deleted also when converting or attaching throws.
-                        string currentDir = FileUtilities.CreateTempDirectory();
+                        string tempDirectory = FileUtilities.CreateTempDirectory();
                         try
                         {
-                            List<string> pdfFileList = CreatePDF(fileList, currentDir, true);
+                            List<string> pdfFileList = CreatePDF(fileList, tempDirectory, true);
 
                             AttachToEmail(pdfFileList);
                         }
                         finally
                         {
-                            Directory.Delete(currentDir, true);
+                            Directory.Delete(tempDirectory, true);
                         }
                     }
                 }
@@ -458,10 +458,10 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 else if (null != (ConnectBase as Connect.ConnectOutlook).WordEditorDoc)
                 {
                     //Word Editor HTML Doc
-                    NetOffice.WordApi.Document nativeDoc = (ConnectBase as Connect.ConnectOutlook).WordEditorDoc;
+                    NetOffice.WordApi.Document wordEditorDoc = (ConnectBase as Connect.ConnectOutlook).WordEditorDoc;
                     // Equal start and end positions mean a caret with no highlighted text, e.g.
                     // Start 10 and End 10; Start 10 and End 25 counts as a selection.
-                    bool isWordEditorHTMLSelected = null != nativeDoc.Application.Selection && nativeDoc.Application.Selection.Start != nativeDoc.Application.Selection.End;
+                    bool isWordEditorHTMLSelected = null != wordEditorDoc.Application.Selection && wordEditorDoc.Application.Selection.Start != wordEditorDoc.Application.Selection.End;
 
                     if (!isWordEditorHTMLSelected)
                         return ResultIsSelectedText.NoSelection;
@@ -804,7 +804,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
                         if (!string.IsNullOrEmpty(inFileName))
                         {
-                            object newMailItem = null;
+                            object oItem = null;
                             var nameSpace = ((ConnectOutlook)ConnectBase).OutlookApplication.GetNamespace("MAPI");
 
                             try
@@ -812,16 +812,16 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                                 try
                                 {
                                     /*OpenSharedItem throws exception for *.msg files without shared address book*/
-                                    newMailItem = nameSpace.OpenSharedItem(inFileName);
+                                    oItem = nameSpace.OpenSharedItem(inFileName);
                                 }
                                 catch (Exception e)
                                 {
                                     Tracer.Instance.TraceWL3("Failed OpenSharedItem (try CreateItemFromTemplate): {0}", e.ToString());
                                 }
 
-                                if (null == newMailItem)
+                                if (null == oItem)
                                 {
-                                    newMailItem = ((ConnectOutlook)ConnectBase).OutlookApplication.CreateItemFromTemplate(inFileName);
+                                    oItem = ((ConnectOutlook)ConnectBase).OutlookApplication.CreateItemFromTemplate(inFileName);
                                 }
                             }
                             catch (Exception e)
@@ -829,15 +829,15 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                                 Tracer.Instance.TraceWL3("Failed OpenSharedItem (try OpenSharedFolder): {0}", e.ToString());
                             }
 
-                            if (null == newMailItem)
+                            if (null == oItem)
                             {
                                 try
                                 {
-                                    newMailItem = nameSpace.OpenSharedFolder(inFileName,Type.Missing,Type.Missing,Type.Missing);
-                                    if (newMailItem is Folder)
+                                    oItem = nameSpace.OpenSharedFolder(inFileName,Type.Missing,Type.Missing,Type.Missing);
+                                    if (oItem is Folder)
                                     {
-                                        Folder ical = newMailItem as Folder;
-                                        newMailItem = ((CalendarSharing)ical.GetCalendarExporter()).ForwardAsICal(OlCalendarMailFormat.olCalendarMailFormatDailySchedule);
+                                        Folder ical = oItem as Folder;
+                                        oItem = ((CalendarSharing)ical.GetCalendarExporter()).ForwardAsICal(OlCalendarMailFormat.olCalendarMailFormatDailySchedule);
                                     }
                                 }
                                 catch (Exception e)
@@ -847,26 +847,26 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
 
                                 // trying to fix the icalendar file to condition "X-MS-OLK-FORCEINSPECTOROPEN:TRUE"
-                                if (null == newMailItem && ".ics" == Path.GetExtension(inFileName).ToLower())
+                                if (null == oItem && ".ics" == Path.GetExtension(inFileName).ToLower())
                                 {
                                     string input = File.ReadAllText(inFileName);
                                     input = input.ToUpper();
                                     input = input.Replace("METHOD:PUBLISH", "X-MS-OLK-FORCEINSPECTOROPEN:TRUE\r\nMETHOD:PUBLISH");
                                     File.WriteAllText(inFileName, input);
 
-                                    newMailItem = nameSpace.OpenSharedItem(inFileName);
+                                    oItem = nameSpace.OpenSharedItem(inFileName);
                                 }
                                 
                             }
 
-                            if (null != newMailItem)
+                            if (null != oItem)
                             {
-                                Type existsMessageClass = newMailItem.GetType();
+                                Type typeOutlookItem = oItem.GetType();
                                 try
                                 {
-                                    if ((inFileNames.Length > 1) && Directory.Exists(inFileNames[1]) && (null != newMailItem as NetOffice.COMObject))
+                                    if ((inFileNames.Length > 1) && Directory.Exists(inFileNames[1]) && (null != oItem as NetOffice.COMObject))
                                     {
-                                        List<Attachment> atts = GetAttachmentsFromItem(newMailItem);
+                                        List<Attachment> atts = GetAttachmentsFromItem(oItem);
                                         List<string> list = new List<string>();
                                         foreach (Attachment att in atts)
                                         {
@@ -889,16 +889,16 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
 
                                 try
                                 {
-                                    sFileTitle = sFileTitle + "_" + existsMessageClass.Name + ".html";
+                                    sFileTitle = sFileTitle + "_" + typeOutlookItem.Name + ".html";
                                     sFileTitle = Path.Combine(sFileDir, sFileTitle);
-                                    if (SaveOutlookItem(newMailItem, sFileTitle))
+                                    if (SaveOutlookItem(oItem, sFileTitle))
                                     {
                                         Result[0] = sFileTitle;
                                     }
                                 }
                                 finally // logic without "finally" can be cause incorrect deletation of the file and exception into desktop
                                 {
-                                    CloseOutlookItem(newMailItem);
+                                    CloseOutlookItem(oItem);
                                 }
                             }
                             else
