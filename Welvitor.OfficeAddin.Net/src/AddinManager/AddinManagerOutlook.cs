@@ -614,7 +614,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         {
             // The target is the item in the application's active inspector; if that item is not a
             // MailItem, the as cast passes null to every per-file call.
-            var mailItem = ((ConnectBase as Connect.ConnectOutlook).OutlookApplication.ActiveInspector().CurrentItem as MailItem);
+            var mailItem = (ConnectBase as Connect.ConnectOutlook).OutlookApplication.ActiveInspector().CurrentItem as MailItem;
             foreach (string fileName in fileList)
             {
                 AttachToEmail(fileName, mailItem);                
@@ -634,8 +634,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         {
             // Returns E_FAIL whatever the arguments, so callers learn that no pre-processing
             // information is produced.
-            long lResult = Connect.ConnectBase.E_FAIL;
-            return lResult;
+            return Connect.ConnectBase.E_FAIL;
         }
 
         /// <summary>
@@ -836,8 +835,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                                     oItem = nameSpace.OpenSharedFolder(inFileName,Type.Missing,Type.Missing,Type.Missing);
                                     if (oItem is Folder)
                                     {
-                                        Folder ical = oItem as Folder;
-                                        oItem = ((CalendarSharing)ical.GetCalendarExporter()).ForwardAsICal(OlCalendarMailFormat.olCalendarMailFormatDailySchedule);
+                                        oItem = (oItem as Folder).GetCalendarExporter().ForwardAsICal(OlCalendarMailFormat.olCalendarMailFormatDailySchedule);
                                     }
                                 }
                                 catch (Exception e)
@@ -1064,8 +1062,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
                 return;
 
             // Enumerates the whole folder into a list before conversion starts.
-            List<Object> Items = new List<object>(items);
-            new ListOfItemConvertor(Items, SettingsCreatePDF, this)
+            new ListOfItemConvertor(new List<object>(items), SettingsCreatePDF, this)
                 .Convert();
         }
 
