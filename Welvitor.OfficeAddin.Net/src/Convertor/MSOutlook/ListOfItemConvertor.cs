@@ -61,8 +61,8 @@ namespace Welvitor.OfficeAddin.Net.Convertor.MSOutlook
         /// </returns>
         protected override string GetDocumentTitle(object entity)
         {
-            string address = addinManagerOutlook.ConnectBase.ApplicationVersion == OfficeVersion.OfficeXP ? "SenderName" : "SenderEmailAddress";
-            return string.Format(Res.Msg_Info_DocumentCreatedFromEmailReceivedOnFrom, ObjectReflection.GetPropertyValue(entity, "ReceivedTime"), ItemText(entity, "SenderName"), ItemText(entity, address));
+            string addressProperty = addinManagerOutlook.ConnectBase.ApplicationVersion == OfficeVersion.OfficeXP ? "SenderName" : "SenderEmailAddress";
+            return string.Format(Res.Msg_Info_DocumentCreatedFromEmailReceivedOnFrom, ObjectReflection.GetPropertyValue(entity, "ReceivedTime"), ItemText(entity, "SenderName"), ItemText(entity, addressProperty));
         }
 
         /// <summary>
