@@ -68,8 +68,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
 
         public object DumpOptions()
         {
-            string dumpString = m_Connect.AddinManager.DumpOptions();
-            return dumpString;
+            return m_Connect.AddinManager.DumpOptions();
         }
     }
 }
