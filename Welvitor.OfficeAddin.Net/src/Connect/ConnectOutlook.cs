@@ -84,7 +84,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
                         if (null != MailInspector && NetOffice.OutlookApi.Enums.OlEditorType.olEditorWord == MailInspector.EditorType)
                         {
                             wordEditorDoc = MailInspector.WordEditor as NetOffice.WordApi.Document;
-                            ((NetOffice.WordApi._Document)wordEditorDoc).Application.WindowSelectionChangeEvent += new NetOffice.WordApi.Application_WindowSelectionChangeEventHandler(OnSelectionChangeWordDoc);
+                            wordEditorDoc.Application.WindowSelectionChangeEvent += new NetOffice.WordApi.Application_WindowSelectionChangeEventHandler(OnSelectionChangeWordDoc);
                         }
                     }
                     catch (Exception )
@@ -139,16 +139,16 @@ namespace Welvitor.OfficeAddin.Net.Connect
                         {
                             if (IsActiveExplorerInFocus)
                             {
-                                using (var selecion = new Wrappers.ComUtils.AutoReleaseNetOffice<Selection>(((_Explorer)ActiveExplorer).Selection))
+                                using (var selecion = new Wrappers.ComUtils.AutoReleaseNetOffice<Selection>(ActiveExplorer.Selection))
                                 {
                                     if (!bDisabledCreationFromSelectedText && selecion.NetOfficeObject.Count > 0)
                                     {
-                                        mailInspector = (selecion.NetOfficeObject[1] as MailItem) != null ? ((_MailItem)(selecion.NetOfficeObject[1] as MailItem)).GetInspector : null;
+                                        mailInspector = (selecion.NetOfficeObject[1] as MailItem) != null ? (selecion.NetOfficeObject[1] as MailItem).GetInspector : null;
                                     }
                                 }
                             }
                             else
-                                mailInspector = ((_Application)OutlookApplication).ActiveInspector();
+                                mailInspector = OutlookApplication.ActiveInspector();
                         }
                         catch (Exception )
                         {
@@ -178,7 +178,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
                 {
                     try
                     {
-                        _activeExplorer = ((_Application)OutlookApplication).ActiveExplorer() as Explorer;
+                        _activeExplorer = OutlookApplication.ActiveExplorer();
                         if (_activeExplorer != null)
                         {
                             LogUtils.Tracer.Instance.TraceWL3("\tActiveExplorer(NetOffice) created success: {0}", _activeExplorer);
@@ -264,7 +264,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
                     OutlookApplication.ContextMenuCloseEvent += new NetOffice.OutlookApi.Application_ContextMenuCloseEventHandler(OnContextMenuClose);
 
                     _wrappedInspectors = new Dictionary<Guid, InspectorWrapper>();
-                    _inspectors = OutlookApplication.Inspectors as Inspectors;
+                    _inspectors = OutlookApplication.Inspectors;
                     _inspectors.NewInspectorEvent += new Office.Inspectors_NewInspectorEventHandler(WrapInspector);
                     foreach (NetOffice.OutlookApi.Inspector _inspector in _inspectors)
                     {
@@ -551,7 +551,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
             bool bComposedEmail = false;
             if (null != inspector && inspector.CurrentItem is MailItem)
             {
-                bComposedEmail = !((_MailItem)(inspector.CurrentItem as MailItem)).Sent;
+                bComposedEmail = !(inspector.CurrentItem as MailItem).Sent;
             }
             return bComposedEmail;
         }
@@ -753,7 +753,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
             {
                 // The closing explorer is still counted: while another explorer stays open, the
                 // add-in keeps running and follows the explorer active next.
-                if (((_Application)OutlookApplication).Explorers.Count > 1)
+                if (OutlookApplication.Explorers.Count > 1)
                 {
                     _activeExplorer = null;
                     return;
@@ -1468,7 +1468,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
         {
             try
             {
-                return ActiveExplorer != null && ((_Explorer)ActiveExplorer).Selection.Count > 1;
+                return ActiveExplorer != null && ActiveExplorer.Selection.Count > 1;
             }
             catch{}
             return false;
