@@ -139,11 +139,11 @@ namespace Welvitor.OfficeAddin.Net.Connect
                         {
                             if (IsActiveExplorerInFocus)
                             {
-                                using (var selecion = new Wrappers.ComUtils.AutoReleaseNetOffice<Selection>(ActiveExplorer.Selection))
+                                using (var selection = new Wrappers.ComUtils.AutoReleaseNetOffice<Selection>(ActiveExplorer.Selection))
                                 {
-                                    if (!bDisabledCreationFromSelectedText && selecion.NetOfficeObject.Count > 0)
+                                    if (!bDisabledCreationFromSelectedText && selection.NetOfficeObject.Count > 0)
                                     {
-                                        mailInspector = (selecion.NetOfficeObject[1] as MailItem) != null ? (selecion.NetOfficeObject[1] as MailItem).GetInspector : null;
+                                        mailInspector = (selection.NetOfficeObject[1] as MailItem) != null ? (selection.NetOfficeObject[1] as MailItem).GetInspector : null;
                                     }
                                 }
                             }
@@ -1075,27 +1075,27 @@ namespace Welvitor.OfficeAddin.Net.Connect
             try
             {
                 string controlId, strLabel, strTypeName;
-                bool isAfterMailComposedExplorer;
+                bool isFromExplorer;
                 string strSuffix;
 
                 strTypeName = Wrappers.ComUtils.ComHelper.GetTypeName(control.Context);
-                isAfterMailComposedExplorer = false;
+                isFromExplorer = false;
                 if (strTypeName.Equals("_Explorer"))
                 {
-                    isAfterMailComposedExplorer = true;
+                    isFromExplorer = true;
                 }
 
                 switch (control.Id)
                 {
                     case "Button_CreatePDFFromEmail":
                         {
-                            controlId = isAfterMailComposedExplorer ? "Button_CreatePDFFromEmailSelected" : "Button_CreatePDFFromEmail";
+                            controlId = isFromExplorer ? "Button_CreatePDFFromEmailSelected" : "Button_CreatePDFFromEmail";
                             strLabel = mapStrings[controlId];
                             break;
                         }
                     case "Button_CreatePDFFromFolder":
                         {
-                            controlId = isAfterMailComposedExplorer ? "Button_CreatePDFFromFolderSelected" : "Button_CreatePDFFromFolder";
+                            controlId = isFromExplorer ? "Button_CreatePDFFromFolderSelected" : "Button_CreatePDFFromFolder";
                             strLabel = mapStrings[controlId];
                             break;
                         }
@@ -1108,7 +1108,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
                         break;
                     case "Button_CreatePDFFromAttachments":
                         {
-                            controlId = isAfterMailComposedExplorer ? "Button_CreatePDFFromAttachmentsSelected" : "Button_CreatePDFFromAttachments";
+                            controlId = isFromExplorer ? "Button_CreatePDFFromAttachmentsSelected" : "Button_CreatePDFFromAttachments";
                             strLabel = mapStrings[controlId];
                             break;
                         }
