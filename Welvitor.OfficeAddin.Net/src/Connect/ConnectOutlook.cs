@@ -12,7 +12,7 @@ using Welvitor.OfficeAddin.Net.Common.Utils;
 using Welvitor.OfficeAddin.Net.UI.Properties;
 using Welvitor.OfficeAddin.Net.Utils;
 using Welvitor.OfficeAddin.Net.Wrappers;
-using Office = NetOffice.OutlookApi;
+using Outlook = NetOffice.OutlookApi;
 using LogUtils = Welvitor.OfficeAddin.Net.Common.LogUtils;
 using System;
 using System.Collections.Generic;
@@ -168,9 +168,9 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
         }
 
-        public Office.Application OutlookApplication { get; private set; }
+        public Outlook.Application OutlookApplication { get; private set; }
 
-        public Office.Explorer ActiveExplorer
+        public Outlook.Explorer ActiveExplorer
         {
             get
             {
@@ -182,10 +182,10 @@ namespace Welvitor.OfficeAddin.Net.Connect
                         if (_activeExplorer != null)
                         {
                             LogUtils.Tracer.Instance.TraceWL3("\tActiveExplorer(NetOffice) created success: {0}", _activeExplorer);
-                            _activeExplorer.ActivateEvent += new Office.Explorer_ActivateEventHandler(OnActivate);
-                            _activeExplorer.DeactivateEvent += new Office.Explorer_DeactivateEventHandler(OnDeactivate);
-                            _activeExplorer.CloseEvent += new Office.Explorer_CloseEventHandler(OnClose);
-                            _activeExplorer.SelectionChangeEvent += new Office.Explorer_SelectionChangeEventHandler(OnSelectionChange);
+                            _activeExplorer.ActivateEvent += new Outlook.Explorer_ActivateEventHandler(OnActivate);
+                            _activeExplorer.DeactivateEvent += new Outlook.Explorer_DeactivateEventHandler(OnDeactivate);
+                            _activeExplorer.CloseEvent += new Outlook.Explorer_CloseEventHandler(OnClose);
+                            _activeExplorer.SelectionChangeEvent += new Outlook.Explorer_SelectionChangeEventHandler(OnSelectionChange);
 
                             IsActiveExplorerInFocus = true;
                         }
@@ -265,7 +265,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
 
                     _wrappedInspectors = new Dictionary<Guid, InspectorWrapper>();
                     _inspectors = OutlookApplication.Inspectors;
-                    _inspectors.NewInspectorEvent += new Office.Inspectors_NewInspectorEventHandler(WrapInspector);
+                    _inspectors.NewInspectorEvent += new Outlook.Inspectors_NewInspectorEventHandler(WrapInspector);
                     foreach (NetOffice.OutlookApi.Inspector _inspector in _inspectors)
                     {
                         WrapInspector(_inspector);
@@ -368,7 +368,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
             {
                 CloseApp();
                 _wrappedInspectors.Clear();
-                _inspectors.NewInspectorEvent -= new Office.Inspectors_NewInspectorEventHandler(WrapInspector);
+                _inspectors.NewInspectorEvent -= new Outlook.Inspectors_NewInspectorEventHandler(WrapInspector);
                 _inspectors = null;
                 System.GC.Collect();
                 System.GC.WaitForPendingFinalizers();
@@ -502,11 +502,11 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
         }
 
-        private void wrapper_DeActivated(Office.Inspector inspector)
+        private void wrapper_DeActivated(Outlook.Inspector inspector)
         {
         }
 
-        private void wrapper_Activated(Office.Inspector inspector, Guid id)
+        private void wrapper_Activated(Outlook.Inspector inspector, Guid id)
         {
             DisposeObjects();
             _activatedInspector = inspector;
@@ -780,7 +780,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
                     bool bIsComposedEmail = false;
                     if (strTypeName.Equals("_Inspector"))
                     {
-                        Office.Inspector inspectorTemp = new NetOffice.OutlookApi.Inspector(null, control.Context);
+                        Outlook.Inspector inspectorTemp = new NetOffice.OutlookApi.Inspector(null, control.Context);
                         if (null != inspectorTemp)
                         {
                             bIsComposedEmail = IsComposedEmail(inspectorTemp);
@@ -845,7 +845,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
                                     }
                                     else if (strTypeName.Equals("_Explorer"))
                                     {
-                                        Office.Explorer explorerTemp = new NetOffice.OutlookApi.Explorer(null, control.Context);
+                                        Outlook.Explorer explorerTemp = new NetOffice.OutlookApi.Explorer(null, control.Context);
                                         if (null != explorerTemp)
                                         {
                                             AttachmentSelection = explorerTemp.AttachmentSelection;
@@ -1403,7 +1403,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
                     if (strTypeName.Equals("_Inspector"))
                     {
                         bIsFromInspector = true;
-                        Office.Inspector inspectorTemp = new NetOffice.OutlookApi.Inspector(null, control.Context);
+                        Outlook.Inspector inspectorTemp = new NetOffice.OutlookApi.Inspector(null, control.Context);
                         if (null != inspectorTemp)
                         {
                             bIsComposedEmail = IsComposedEmail(inspectorTemp);
