@@ -335,27 +335,27 @@ namespace Welvitor.OfficeAddin.Net.Connect
                 {
                     case "WelvitorTab":
                         {
-                            string registryKey = "";
+                            string ribbonTabName = "";
 
                             if (this is ConnectOutlook)
-                                registryKey = WelvitorAppData.GetRibbonTabName(WelvitorAppData.OutlookRegKey);
+                                ribbonTabName = WelvitorAppData.GetRibbonTabName(WelvitorAppData.OutlookRegKey);
                             else
                                 if (this is ConnectWord)
-                                    registryKey = WelvitorAppData.GetRibbonTabName(WelvitorAppData.WordRegKey);
+                                    ribbonTabName = WelvitorAppData.GetRibbonTabName(WelvitorAppData.WordRegKey);
                             else
                                     if (this is ConnectExcel)
-                                        registryKey = WelvitorAppData.GetRibbonTabName(WelvitorAppData.ExcelRegKey);
+                                        ribbonTabName = WelvitorAppData.GetRibbonTabName(WelvitorAppData.ExcelRegKey);
                                     else
                                         if (this is ConnectPowerPoint)
-                                            registryKey = WelvitorAppData.GetRibbonTabName(WelvitorAppData.PowerPointRegKey);
+                                            ribbonTabName = WelvitorAppData.GetRibbonTabName(WelvitorAppData.PowerPointRegKey);
 
                             string key = "WelvitorTab";
 
                             string name = "";
 
                             if (!
-                                string.IsNullOrEmpty(registryKey))
-                                    name = registryKey;
+                                string.IsNullOrEmpty(ribbonTabName))
+                                    name = ribbonTabName;
                             else
                                 name = mapStrings[key];
 
