@@ -178,7 +178,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
         /// <returns>XML ribbon description</returns>
         public string GetCustomUI(string RibbonID)
         {
-            string ribbonName;
+            string customUI;
 
             using (new StackTracer("GetCustomUI"))
             {
@@ -186,7 +186,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
                 {
                     var ribbonXml = Utilities.ReadString(".UIResources.Ribbon." + RibbonUIXml);
 
-                    ribbonName = this.ApplicationVersion < OfficeVersion.Office2010
+                    customUI = this.ApplicationVersion < OfficeVersion.Office2010
                                      ? this.DowngradeRibbonXmlTo2007(ribbonXml)
                                      : ribbonXml;
                 }
@@ -199,11 +199,11 @@ namespace Welvitor.OfficeAddin.Net.Connect
 
                     Tracer.Instance.TraceWL3("Exception: {0}", exc.ToString());
 
-                    ribbonName = string.Empty;
+                    customUI = string.Empty;
                 }
             }
 
-            return ribbonName;
+            return customUI;
         }
 
         #endregion
