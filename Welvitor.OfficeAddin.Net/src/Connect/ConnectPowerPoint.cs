@@ -90,9 +90,9 @@ namespace Welvitor.OfficeAddin.Net.Connect
           Tracer.Instance.TraceWL3("PowerPoint NetOffice object: {0}", PowerPointApplication);
           
           // Get the version of the PowerPoint application.
-          int aux;
-          int.TryParse(PowerPointApplication.Version.Split('.')[0], out aux);
-          ApplicationVersion = (OfficeVersion)aux;
+          int version;
+          int.TryParse(PowerPointApplication.Version.Split('.')[0], out version);
+          ApplicationVersion = (OfficeVersion)version;
           Tracer.Instance.TraceWL3("PowerPoint NetOffice parsed version: {0}", ApplicationVersion);
 
           // Sets the culture for the current thread. 
@@ -487,15 +487,14 @@ namespace Welvitor.OfficeAddin.Net.Connect
         string selectedItemId;
         try
       {
-        var aux = ((int)((SettingsPowerPoint)this.AddinManager.SettingsCreatePDF).SlidesLayout).ToString(CultureInfo.InvariantCulture);
+        var selectedItem = ((int)((SettingsPowerPoint)this.AddinManager.SettingsCreatePDF).SlidesLayout).ToString(CultureInfo.InvariantCulture);
         if (control.Id.EndsWith(PowerPointSettingsLayoutComboBoxId))
         {
-          selectedItemId = PowerPointSettingsLayoutComboBoxId + aux;
+          selectedItemId = PowerPointSettingsLayoutComboBoxId + selectedItem;
         }
         else
         {
-          aux = base.GetSelectedItemID(control);
-          selectedItemId = aux;
+          selectedItemId = base.GetSelectedItemID(control);
         }
       }
       catch (Exception ex)
