@@ -130,7 +130,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
         {
           StartUpApp();
 
-          if ((int)ApplicationVersion < 12)
+          if (ApplicationVersion < OfficeVersion.Office2007)
           {
             this.classicUI = new ClassicUIPowerPoint(this);
             this.classicUI.SetupClassicGui();
@@ -169,9 +169,9 @@ namespace Welvitor.OfficeAddin.Net.Connect
       {
         try
         {
-          var ribbonXml = Utilities.ReadString(@".UIResources.Ribbon.RibbonPowerPoint.xml");
+          var ribbonXml = Utilities.ReadString(".UIResources.Ribbon." + RibbonUIXml);
 
-          result = (int)ApplicationVersion < 14
+          result = ApplicationVersion < OfficeVersion.Office2010
             ? DowngradeRibbonXmlTo2007(ribbonXml)
             : ribbonXml;
         }

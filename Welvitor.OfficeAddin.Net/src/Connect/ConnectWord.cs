@@ -191,7 +191,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
 				{		
 					StartUpApp();
 					
-					if((int)ApplicationVersion < 12)
+					if(ApplicationVersion < OfficeVersion.Office2007)
 					{
 						classicUI = new ClassicUIWord(this);
 						classicUI.SetupClassicGui();						
@@ -241,7 +241,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
 				try
 				{
 					var ribbonXml = Utilities.ReadString(".UIResources.Ribbon." + RibbonUIXml);
-					var customUI = (int)ApplicationVersion < 14 ? DowngradeRibbonXMLTo2007(ribbonXml) : ribbonXml;
+					var customUI = ApplicationVersion < OfficeVersion.Office2010 ? DowngradeRibbonXMLTo2007(ribbonXml) : ribbonXml;
 					return customUI;
 				}				
 				catch(Exception exception)
