@@ -364,11 +364,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
 
                     default:
                         {
-                            string key = control.Id;
-
-                            string name = mapStrings[key];
-
-                            return name;
+                            return mapStrings[control.Id];
                         }
                 }
             }

@@ -241,8 +241,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
 				try
 				{
 					var ribbonXml = Utilities.ReadString(".UIResources.Ribbon." + RibbonUIXml);
-					var customUI = ApplicationVersion < OfficeVersion.Office2010 ? DowngradeRibbonXMLTo2007(ribbonXml) : ribbonXml;
-					return customUI;
+					return ApplicationVersion < OfficeVersion.Office2010 ? DowngradeRibbonXMLTo2007(ribbonXml) : ribbonXml;
 				}				
 				catch(Exception exception)
 				{
@@ -400,8 +399,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
 						break;					
 				}
 				
-				var image = ImageUtilities.ReadBitmap(".UIResources.Ribbon." + imageName);				
-				return image;
+				return ImageUtilities.ReadBitmap(".UIResources.Ribbon." + imageName);
 			}
 			catch(Exception exception)
 			{
@@ -543,8 +541,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
 				using(var stackTracer = new StackTracer("DowngradeRibbonXmlTo2007"))
 				{					
 					ribbonXml = ribbonXml.Replace(Office2010AndAboveSchema, Office2007AndBelowSchema);										
-					var downgradedRibbonXml = (ribbonXml.Contains(@"<contextMenus>"))? ribbonXml.Split(new string[]{ @"<contextMenus>" }, StringSplitOptions.RemoveEmptyEntries)[0] + @"</customUI>" : ribbonXml;
-					return downgradedRibbonXml;
+					return (ribbonXml.Contains(@"<contextMenus>"))? ribbonXml.Split(new string[]{ @"<contextMenus>" }, StringSplitOptions.RemoveEmptyEntries)[0] + @"</customUI>" : ribbonXml;
 				}
 			}
 		#endregion Methods
