@@ -219,8 +219,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
             }
         }
@@ -249,8 +247,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
             }
             return false;
@@ -272,8 +268,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
             }
         }
@@ -288,8 +282,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
 
                 return null;
@@ -310,8 +302,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
                 }
                 catch (Exception ex)
                 {
-                    string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                     Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
                 }
 
@@ -319,8 +309,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
 
                 return null;
@@ -370,8 +358,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
 
                 return string.Empty;
@@ -386,8 +372,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
 
                 return string.Empty;
@@ -404,8 +388,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
 
                 return string.Empty;
@@ -426,8 +408,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
             }
 
@@ -462,8 +442,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
             }
 
@@ -484,8 +462,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
             }
 
@@ -511,8 +487,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception ex)
             {
-                string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                 Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
 
                 id = string.Empty;
@@ -542,8 +516,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
                 }
                 catch (Exception ex)
                 {
-                    string message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
-
                     Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
                 }
 

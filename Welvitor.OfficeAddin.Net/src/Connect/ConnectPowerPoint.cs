@@ -275,7 +275,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
       }
       catch (Exception ex)
       {
-        var message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
         Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
       }
     }
@@ -304,7 +303,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
       }
       catch (Exception ex)
       {
-        var message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
         Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
           return false;
         }
@@ -327,7 +325,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
       }
       catch (Exception ex)
       {
-        var message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
         Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
       }
     }
@@ -362,7 +359,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
       }
       catch (Exception ex)
       {
-        var message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
         Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
         return null;
       }
@@ -388,7 +384,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
       }
       catch (Exception ex)
       {
-        var message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
         Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
         return string.Empty;
       }
@@ -413,7 +408,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
       }
       catch (Exception ex)
       {
-        var message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
         Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
       }
 
@@ -451,7 +445,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
       }
       catch (Exception ex)
       {
-        var message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
         Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
       }
 
@@ -475,7 +468,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
       }
       catch (Exception ex)
       {
-        var message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
         Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
       }
 
@@ -499,7 +491,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
       }
       catch (Exception ex)
       {
-        var message = string.Format("{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, ex.Message);
         Tracer.Instance.TraceWL3("Exception: {0}", ex.ToString());
           return string.Empty;
         }

@@ -334,7 +334,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
 			}
 			catch(Exception exception)
 			{
-				string message = string.Format("{0}{1}{1}{2}", Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_ErrorOccured, Environment.NewLine, exception.Message);											
 				Tracer.Instance.TraceWL3("Exception: {0}", exception.ToString());
 			}
 		}
@@ -358,7 +357,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
 			}
 			catch(Exception exception)
 			{
-				string message = string.Format("{0}{1}{1}{2}", Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_ErrorOccured, Environment.NewLine, exception.Message);											
 				Tracer.Instance.TraceWL3("Exception: {0}", exception.ToString());				
 			}
 			
@@ -403,7 +401,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
 			}
 			catch(Exception exception)
 			{
-				string message = string.Format("{0}{1}{1}{2}", Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_ErrorOccured, Environment.NewLine, exception.Message);											
 				Tracer.Instance.TraceWL3("Exception: {0}", exception.ToString());
 				return default(Bitmap);
 			}
@@ -439,7 +436,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
 			}
 			catch(Exception exception)
 			{
-				string message = string.Format("{0}{1}{1}{2}", Welvitor.OfficeAddin.Net.UI.Properties.Strings.Msg_Error_ErrorOccured, Environment.NewLine, exception.Message);											
 				Tracer.Instance.TraceWL3("Exception: {0}", exception.ToString());				
 			}
 			
