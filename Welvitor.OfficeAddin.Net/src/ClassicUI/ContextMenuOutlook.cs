@@ -54,8 +54,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
             {
                 // Both flags are set so that the menu gets the e-mail button and the attachments
                 // button beneath it.
-                long ds = (long)(PDFDataSource.Email | PDFDataSource.Attachments);
-                CreateContextMenu(commandBar, "MailItem", ds);
+                CreateContextMenu(commandBar, "MailItem", (long)(PDFDataSource.Email | PDFDataSource.Attachments));
             }
         }
         private void OnFolderContextMenuDisplayEvent(CommandBar commandBar, Folder Folder)
@@ -64,8 +63,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
             // adds the folder command only when that folder holds mail by default.
             if (((ConnectOutlook)connectBase).ActiveExplorer.CurrentFolder.DefaultItemType == NetOffice.OutlookApi.Enums.OlItemType.olMailItem)
             {
-                long ds = (long)PDFDataSource.Folder;
-                CreateContextMenu(commandBar, "Folder", ds);
+                CreateContextMenu(commandBar, "Folder", (long)PDFDataSource.Folder);
             }
         }
         private void ContextMenuCloseEvent(NetOffice.OutlookApi.Enums.OlContextMenu contextMenu)
@@ -142,7 +140,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
         {
             // The last argument is CommandBarControls.Add's Temporary parameter; the other
             // optional arguments are passed as Missing.
-            CommandBarButton tb = (CommandBarButton)(parent.Controls.Add((NetOffice.OfficeApi.Enums.MsoControlType.msoControlButton), System.Type.Missing, System.Type.Missing, System.Type.Missing, false));
+            CommandBarButton tb = (CommandBarButton)parent.Controls.Add(NetOffice.OfficeApi.Enums.MsoControlType.msoControlButton, System.Type.Missing, System.Type.Missing, System.Type.Missing, false);
             try
             {
                 tb.Caption = button;
