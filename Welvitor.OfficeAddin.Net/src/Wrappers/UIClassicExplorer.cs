@@ -29,7 +29,7 @@ namespace Welvitor.OfficeAddin.Net.Wrappers
 
                 this.ActiveExplorer = activeExplorer;
                 var welvitorToolBar = this.ActiveExplorer.CommandBars.Add(Strings.WelvitorToolBar, MsoBarPosition.msoBarTop, false, true);
-                var menuBar = this.ActiveExplorer.CommandBars["Menu Bar"] as CommandBar;
+                var menuBar = this.ActiveExplorer.CommandBars["Menu Bar"];
                 this.CreateWelvitorUI(welvitorToolBar, menuBar, "Explorer");
                 welvitorToolBar.Visible = bIsVisibleToolBar;
             }

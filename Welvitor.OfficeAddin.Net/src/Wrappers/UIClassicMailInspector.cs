@@ -37,7 +37,7 @@ namespace Welvitor.OfficeAddin.Net.Wrappers
                 {
                 }
 
-                var menuBar = inspector.CommandBars["Menu Bar"] as CommandBar;
+                var menuBar = inspector.CommandBars["Menu Bar"];
               
                 if (!this.IsWelvitorPopupExsist(menuBar))
                 {
