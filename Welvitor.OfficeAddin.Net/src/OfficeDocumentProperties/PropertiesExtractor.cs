@@ -35,7 +35,7 @@ namespace Welvitor.OfficeAddin.Net.OfficeDocumentProperties
       {
         try
         {
-          if ((int)addinManager.ConnectBase.ApplicationVersion >= 12)
+          if (addinManager.ConnectBase.ApplicationVersion >= Wrappers.OfficeVersion.Office2007)
           {
             ApplyBuiltInProperties(readBuiltInDocumentProperties(), pdfCreator);
           }

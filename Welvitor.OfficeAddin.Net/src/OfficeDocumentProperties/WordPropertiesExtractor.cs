@@ -28,8 +28,7 @@ namespace Welvitor.OfficeAddin.Net.OfficeDocumentProperties
         Document document = null;
         try
         {
-          var wordVersion = addinManager.ConnectBase.ApplicationVersion;
-          if ((int)wordVersion >= 12)
+          if (addinManager.ConnectBase.ApplicationVersion >= Wrappers.OfficeVersion.Office2007)
           {
             if (sourceDocument != null)
             {
