@@ -42,9 +42,7 @@ namespace Welvitor.OfficeAddin.Net.OfficeDocumentProperties
 
               document = msWordApplication.Documents.OpenNoRepairDialog(sourceFullName);
             }
-            var wordDocProperties = (NetOffice.OfficeApi.DocumentProperties)(object)document.BuiltInDocumentProperties;
-
-            foreach (NetOffice.OfficeApi.DocumentProperty item in wordDocProperties)
+            foreach (NetOffice.OfficeApi.DocumentProperty item in (NetOffice.OfficeApi.DocumentProperties)document.BuiltInDocumentProperties)
             {
               if (item.Name == "Title" && (!string.IsNullOrEmpty((string)item.Value)))
               {
