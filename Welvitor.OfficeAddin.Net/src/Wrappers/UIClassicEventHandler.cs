@@ -8,9 +8,9 @@ namespace Welvitor.OfficeAddin.Net.Wrappers
     {
         public ConnectOutlook ConnectOutlook { get; private set; }
 
-        public UIClassicEventHandler(ConnectOutlook inctance)
+        public UIClassicEventHandler(ConnectOutlook connectOutlook)
         {
-            ConnectOutlook = inctance;
+            ConnectOutlook = connectOutlook;
         }
 
         #region IUIClassicEventHandler
