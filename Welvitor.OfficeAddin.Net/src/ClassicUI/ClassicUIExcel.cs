@@ -63,7 +63,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
           CreateWelvitorToolbarButton(welvitorToolBar, Strings.Button_CreatePDFAndEmail,
                                    ".UIResources.ContextMenu.context_create_pdf_from_email.png",
                                    ".UIResources.ContextMenu.context_create_pdf_from_email_mask.bmp",
-                                   this.OnClickCreatePDFFromAttachments);
+                                   this.OnClickCreatePDFAndEmail);
           CreateWelvitorToolbarButton(welvitorToolBar, Strings.Menu_Settings,
                                    ".UIResources.ContextMenu.settings.png",
                                    ".UIResources.ContextMenu.settings_mask.bmp",
@@ -105,7 +105,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
           CreateWelvitorMenuItem(welvitorPopup, Strings.Button_CreatePDFAndEmail,
                               ".UIResources.ContextMenu.context_create_pdf_from_email.png",
                               ".UIResources.ContextMenu.context_create_pdf_from_email_mask.bmp",
-                              this.OnClickCreatePDFFromAttachments);
+                              this.OnClickCreatePDFAndEmail);
           CreateWelvitorMenuItem(welvitorPopup, Strings.Menu_Settings,
                               ".UIResources.ContextMenu.settings.png", ".UIResources.ContextMenu.settings_mask.bmp",
                               this.OnClickSettingsButton);
@@ -121,7 +121,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
       }
     }
 
-    private void OnClickCreatePDFFromAttachments(CommandBarButton button, ref bool CancelDefault)
+    private void OnClickCreatePDFAndEmail(CommandBarButton button, ref bool CancelDefault)
     {
       this.connectBase.AddinManager.SettingsCreatePDF.PDFDataSource = PDFDataSource.ActiveDocument;
       this.connectBase.AddinManager.CreatePDFAndAttach();

@@ -82,7 +82,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
                         Strings.Button_CreatePDFAndEmail,
                         @".UIResources.ContextMenu.context_create_pdf_from_email.png",
                         @".UIResources.ContextMenu.context_create_pdf_from_email_mask.bmp",
-                        OnClickCreatePDFFromAttachments);
+                        OnClickCreatePDFAndEmail);
 
                     CreateWelvitorToolbarButton(welvitorToolbar,
                         Strings.Menu_Settings,
@@ -138,7 +138,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
                         Strings.Button_CreatePDFAndEmail,
                         @".UIResources.ContextMenu.context_create_pdf_from_email.png",
                         @".UIResources.ContextMenu.context_create_pdf_from_email_mask.bmp",
-                        OnClickCreatePDFFromAttachments);
+                        OnClickCreatePDFAndEmail);
 
                     CreateWelvitorMenuItem(welvitorMenu,
                         Strings.Menu_Settings,
@@ -163,7 +163,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
         /// presentation if needed, builds the PDF in a temporary folder and passes it to
         /// AttachToEmail.
         /// </summary>
-        private void OnClickCreatePDFFromAttachments(CommandBarButton button, ref bool CancelDefault)
+        private void OnClickCreatePDFAndEmail(CommandBarButton button, ref bool CancelDefault)
         {
             connectBase.AddinManager.SettingsCreatePDF.PDFDataSource = Common.Enums.PDFDataSource.ActiveDocument;
             connectBase.AddinManager.CreatePDFAndAttach();

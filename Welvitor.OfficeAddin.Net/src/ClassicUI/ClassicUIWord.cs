@@ -145,7 +145,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
 	               		Welvitor.OfficeAddin.Net.UI.Properties.Strings.Button_CreatePDFAndEmail, 
 	               		".UIResources.ContextMenu.context_create_pdf_from_email.png", 
 	               		".UIResources.ContextMenu.context_create_pdf_from_email_mask.bmp",
-	               		new CommandBarButton_ClickEventHandler(this.OnClickCreatePDFFromAttachments));
+	               		new CommandBarButton_ClickEventHandler(this.OnClickCreatePDFAndEmail));
 
 	                CreateWelvitorToolbarButton(
 	               		welvitorCommandBar, 
@@ -206,7 +206,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
 	               		Welvitor.OfficeAddin.Net.UI.Properties.Strings.Button_CreatePDFAndEmail, 
 	               		".UIResources.ContextMenu.context_create_pdf_from_email.png", 
 	               		".UIResources.ContextMenu.context_create_pdf_from_email_mask.bmp",
-	               		new CommandBarButton_ClickEventHandler(this.OnClickCreatePDFFromAttachments));               
+	               		new CommandBarButton_ClickEventHandler(this.OnClickCreatePDFAndEmail));               
 
 	                CreateWelvitorMenuItem(
 	               		welvitorMenuParent, 
@@ -260,7 +260,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
 	               		Welvitor.OfficeAddin.Net.UI.Properties.Strings.Button_CreatePDF + " " + Welvitor.OfficeAddin.Net.UI.Properties.Strings.Button_CreatePDFFromAttachments, 
 	               		".UIResources.ContextMenu.context_create_pdf_from_email.png", 
 	               		".UIResources.ContextMenu.context_create_pdf_from_email_mask.bmp",
-	               		new CommandBarButton_ClickEventHandler(this.OnClickCreatePDFFromAttachments));
+	               		new CommandBarButton_ClickEventHandler(this.OnClickCreatePDFAndEmail));
 	               	
 	                CreateWelvitorMenuItem(
 	               		welvitorMenuParent, 
@@ -279,7 +279,7 @@ namespace Welvitor.OfficeAddin.Net.ClassicUI
 			}						
 		}		
 
-		private void OnClickCreatePDFFromAttachments(CommandBarButton button, ref bool CancelDefault)
+		private void OnClickCreatePDFAndEmail(CommandBarButton button, ref bool CancelDefault)
 		{
 			this.connectBase.AddinManager.SettingsCreatePDF.PDFDataSource = Common.Enums.PDFDataSource.OpenedWordDocuments;
 			this.connectBase.AddinManager.CreatePDFAndAttach();
