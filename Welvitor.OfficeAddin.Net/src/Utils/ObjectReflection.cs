@@ -29,7 +29,7 @@ namespace Welvitor.OfficeAddin.Net.Utils
             }
             catch ( Exception exception )
             {
-                Tracer.Instance.TraceWL3( "Exception: ObjectReflection.GetObjectPropertyValue({0}, {1}): {2}", Object.ToString(), PropertyName, exception.Message );
+                Tracer.Instance.TraceWL3( "Exception: ObjectReflection.GetPropertyValue({0}, {1}): {2}", Object.ToString(), PropertyName, exception.Message );
                 oProperyValue = null;
             }
             return oProperyValue;
