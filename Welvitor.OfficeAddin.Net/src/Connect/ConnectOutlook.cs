@@ -459,8 +459,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
                 catch (Exception _Ex)
                 {
                     bIsWrapMailInspector = false;
-                    string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                     LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
                 }
             }
@@ -495,8 +493,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
                 }
                 catch (Exception _Ex)
                 {
-                    string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                     LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
                 }
             }
@@ -927,8 +923,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception _Ex)
             {
-                string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                 LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
             }
 
@@ -962,8 +956,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception _Ex)
             {
-                string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                 LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
             }
             return false;
@@ -1002,8 +994,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception _Ex)
             {
-                string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                 LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
             }
         }
@@ -1053,8 +1043,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception _Ex)
             {
-                string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                 LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
                 return null;
             }
@@ -1121,8 +1109,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception _Ex)
             {
-                string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                 LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
                 return string.Empty;
             }
@@ -1168,8 +1154,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception _Ex)
             {
-                string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                 LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
                 return string.Empty;
             }
@@ -1201,8 +1185,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception _Ex)
             {
-                string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                 LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
             }
             return 0;
@@ -1258,8 +1240,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception _Ex)
             {
-                string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                 LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
             }
             return strItem;
@@ -1295,8 +1275,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception _Ex)
             {
-                string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                 LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
             }            
             return strItem;
@@ -1328,8 +1306,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception _Ex)
             {
-                string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                 LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
                 return string.Empty;
             }
@@ -1373,8 +1349,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
             }
             catch (Exception _Ex)
             {
-                string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                 LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
             }
             return true;
@@ -1456,8 +1430,6 @@ namespace Welvitor.OfficeAddin.Net.Connect
                 }
                 catch (Exception _Ex)
                 {
-                    string strMessage = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}", Strings.Msg_Error_ErrorOccured, Environment.NewLine, _Ex.Message);
-
                     LogUtils.Tracer.Instance.TraceWL3("Exception: {0}", _Ex.ToString());
                 }
             }
