@@ -588,7 +588,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             SettingsGroupOutlook groupOutlook = new SettingsGroupOutlook(SettingsCreatePDF as SettingsOutlook);
 
             //sett options separate/join multiple emails to PDF
-            groupOutlook.EnableMultupleEmailToOptions((ConnectBase as Connect.ConnectOutlook).GetEnabledMultipleEmail());
+            groupOutlook.EnableMultipleEmailToOptions((ConnectBase as Connect.ConnectOutlook).GetEnabledMultipleEmail());
 
             settingsPane.AddControl(groupOutlook);
         }

@@ -54,9 +54,9 @@ namespace Welvitor.OfficeAddin.Net.UI.Win32Forms
         /// Enables the choice of how several mails are converted; the Outlook manager passes
         /// whether more than one item is selected.
         /// </summary>
-        public void EnableMultupleEmailToOptions(bool enable)
+        public void EnableMultipleEmailToOptions(bool enable)
         {
-            using (new StackTracer("SettingsGroupOutlook::EnableMultupleEmailToOptions", enable))
+            using (new StackTracer("SettingsGroupOutlook::EnableMultipleEmailToOptions", enable))
             {
                 groupingComboBox.Enabled = enable;
             }
