@@ -246,7 +246,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
         /// <returns>false = Option does not exists.</returns>        
         public bool SetOption(string Option, object Value)
         {
-            using (var sTracer = new StackTracer("AddinManagerBase::PutOptionCreatePDF", Option))
+            using (var sTracer = new StackTracer("AddinManagerBase::SetOption", Option))
             {
                 try
                 {
@@ -768,7 +768,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             bool lastInPackage = cfi.IsLastInPackage;
             bool result = false;
 
-            using (StackTracer st = new StackTracer("AddinManagerBase.ConvertFileToPDF", cfi.TargetFullName, SourceDocument, lastInPackage))
+            using (StackTracer st = new StackTracer("AddinManagerBase.ConvertDocumentToPDF", cfi.TargetFullName, SourceDocument, lastInPackage))
             {
                 if (SourceDocument != null)
                 {

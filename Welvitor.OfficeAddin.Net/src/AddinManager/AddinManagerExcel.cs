@@ -293,7 +293,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             }
             catch (Exception e)
             {
-                Tracer.Instance.TraceWL3("Exception [GetActiveDocumentFile]: {0}", e.ToString());
+                Tracer.Instance.TraceWL3("Exception [SaveActiveDocumentFile]: {0}", e.ToString());
                 return false;
             }
 

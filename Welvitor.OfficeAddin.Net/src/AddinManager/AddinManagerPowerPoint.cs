@@ -312,7 +312,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             {
                 // A failure in the prompt, dialog or save is reported as false, so callers treat
                 // it like a cancelled save.
-                Tracer.Instance.TraceWL3("Exception [GetActiveDocumentFile]: {0}", ex.ToString());
+                Tracer.Instance.TraceWL3("Exception [SaveActiveDocumentFile]: {0}", ex.ToString());
                 return false;
             }
 

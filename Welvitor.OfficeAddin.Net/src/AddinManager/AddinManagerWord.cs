@@ -255,7 +255,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             }
             catch (Exception exception)
             {
-                Tracer.Instance.TraceWL3("Exception [GetActiveDocumentFile]: {0}", exception.ToString());
+                Tracer.Instance.TraceWL3("Exception [SaveActiveDocumentFile]: {0}", exception.ToString());
                 return false;
             }
             return true;

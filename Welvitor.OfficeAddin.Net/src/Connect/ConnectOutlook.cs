@@ -428,7 +428,7 @@ namespace Welvitor.OfficeAddin.Net.Connect
             if (bIsWrapMailInspector)
                 return;
 
-            using (var _tracer = new StackTracer("WrapInspector", inspector))
+            using (var _tracer = new StackTracer("WrapMailInspector", inspector))
             {
                 try
                 {
