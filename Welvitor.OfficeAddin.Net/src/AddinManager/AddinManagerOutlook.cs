@@ -232,7 +232,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             }
             catch (Exception)
             {
-                //OC-535: It looks like NodeOffice adapter does not swallow pipe busy exceptions
+                //OC-535: It looks like NetOffice adapter does not swallow pipe busy exceptions
                 //Lets catch this here, the UI will just not see this and user won't see an error.
                 return false;
             }
@@ -544,7 +544,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             }
             catch 
             {
-                //OC-535: It looks like NodeOffice adapter does not swallow pipe busy exceptions
+                //OC-535: It looks like NetOffice adapter does not swallow pipe busy exceptions
                 //Lets catch this here, the UI will just not see this and user won't see an error.
             }
      
@@ -566,7 +566,7 @@ namespace Welvitor.OfficeAddin.Net.AddinManager
             }
             catch
             {
-                //OC-535: It looks like NodeOffice adapter does not swallow pipe busy exceptions
+                //OC-535: It looks like NetOffice adapter does not swallow pipe busy exceptions
                 //Lets catch this here, the UI will just not see this and user won't see an error.
                 return false;
             }
